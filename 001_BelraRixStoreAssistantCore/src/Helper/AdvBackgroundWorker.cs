@@ -1,0 +1,26 @@
+using System.ComponentModel;
+
+namespace BelraRix.StoreAssistant.Core.Helper
+{
+    #region Public Methods
+
+    public class AdvBackgroundWorker : BackgroundWorker
+    {
+        public bool IsCancelled { get; set; }
+
+
+        /// <summary>
+        /// Clamps to 0–100 before reporting. For example, 130 reports 100 and -5 reports 0.
+        /// </summary>
+        public void ReportProgress(int progress)
+        {
+            if (progress < 0)
+                base.ReportProgress(0);
+            else if (progress > 100)
+                base.ReportProgress(100);
+            else
+                base.ReportProgress(progress);
+        }
+    }
+    #endregion
+}

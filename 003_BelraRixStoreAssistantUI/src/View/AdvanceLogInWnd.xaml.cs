@@ -1,0 +1,63 @@
+using System.Windows;
+using System.Windows.Controls;
+using BelraRix.StoreAssistant.Core.ViewModel;
+using BelraRix.StoreAssistant.UI.UserControls;
+using BelraRix.StoreAssistant.Core.Tool;
+using BelraRix.StoreAssistant.Core;
+using BelraRix.StoreAssistant.Core.Enum;
+
+namespace BelraRix.StoreAssistant.UI.View
+{
+    /// <summary>
+    /// Interaction logic for AdvanceLogInWnd.xaml
+    /// </summary>
+    public partial class AdvanceLogInWnd : Window
+    {
+        #region Init
+        public AdvanceLogInWnd()
+        {
+            InitializeComponent();
+            PreLoadingSettings();
+        }
+
+        /// <summary>
+        /// Load Window title and setting of window
+        /// </summary>
+        void PreLoadingSettings()
+        {
+            // Read once at construction; a later change to ApplicationName does not update the
+            // title.
+            Title = CoreController.Instance.ApplicationName;
+            WindowStyle = System.Windows.WindowStyle.ThreeDBorderWindow;
+            ResizeMode = System.Windows.ResizeMode.NoResize;
+            // Centring on the owner needs Owner set before the window is shown.
+            WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            ShowInTaskbar = false;
+        }
+        #endregion
+
+        #region Event Handlers
+        /// <summary>
+        /// Returns null when DataContext is unset or is not a LogOnCredentialsViewModel, so callers
+        /// must check.
+        /// </summary>
+        private LogOnCredentialsViewModel ViewModel()
+        {
+            return DataContext as LogOnCredentialsViewModel;
+        }
+        #endregion
+
+        #region Event publisher
+      private void mainWnd_Loaded(object sender, RoutedEventArgs e)
+      {
+
+      }
+        #endregion
+
+        #region Functions
+
+
+        #endregion
+
+    }
+}
