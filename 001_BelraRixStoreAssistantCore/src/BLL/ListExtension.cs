@@ -11,7 +11,7 @@ namespace BelraRix.StoreAssistant.Core.BLL
         /// Sorts in place in ascending order. Every element must implement IComparable, otherwise
         /// the as cast gives null and CompareTo throws.
         /// </summary>
-        public static void BubbleSort(this IList o)
+        public static void BubbleSort<T>(this IList<T> o)
         {
             for (int i = o.Count - 1; i >= 0; --i)
             {
@@ -25,7 +25,7 @@ namespace BelraRix.StoreAssistant.Core.BLL
                         // The swap removes the first element equal to o1, not necessarily the one
                         // at j - 1. This matches the intended position only when no earlier
                         // element is equal to it.
-                        object o1 = o[j - 1];
+                        T o1 = o[j - 1];
                         o.Remove(o1);
                         o.Insert(j, o1);
                     }
@@ -37,7 +37,7 @@ namespace BelraRix.StoreAssistant.Core.BLL
         /// Sorts the list in place before joining it. For example, [3, 1, 2] becomes "1" +
         /// separator + "2" + separator + "3", and the caller's list is left sorted.
         /// </summary>
-        public static string ToStroableText(this IList o)
+        public static string ToStroableText<T>(this IList<T> o)
         {
             string storableText = string.Empty;
             BubbleSort(o);
@@ -115,11 +115,11 @@ namespace BelraRix.StoreAssistant.Core.BLL
         /// <summary>
         /// Returns a new list, so changes to the copy do not affect the source list.
         /// </summary>
-        public static List<long> ItemWiseCopy(this IList<long> o)
+        public static List<T> ItemWiseCopy<T>(this IList<T> o)
         {
-            List<long> o1 = new List<long>();
+            List<T> o1 = new List<T>();
 
-            foreach (long id in o)
+            foreach (T id in o)
             {
                 o1.Add(id);
             }

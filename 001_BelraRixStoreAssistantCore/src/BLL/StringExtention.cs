@@ -40,7 +40,7 @@ namespace BelraRix.StoreAssistant.Core.BLL
         /// Empty text gives false. A lone "." or "-" also gives false, since only a digit sets the
         /// result to true; for example "-1.5" passes with both flags set, "1-2" fails.
         /// </summary>
-        public static bool IsNumeric(this string text, bool acceptDecimal, bool acceptNegative)
+        public static bool IsNumeric(this string text, bool acceptDecimal = false, bool acceptNegative = false)
         {
             bool result = false;
             int numbeOfDecimals = 0;

@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Model;
 using System.Collections.ObjectModel;
-using BelraRix.StoreAssistant.Core.Sort;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.Helper;
 using BelraRix.StoreAssistant.Core.Event;

@@ -39,7 +39,7 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
 
 			try
 			{				
-			    this._sqlServerInstance = new Server(new ServerConnection(new System.Data.SqlClient.SqlConnection(connectionString)));
+			    this._sqlServerInstance = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionString)));
 				this._databaseName = databaseName;
 			}
             catch (Exception e)

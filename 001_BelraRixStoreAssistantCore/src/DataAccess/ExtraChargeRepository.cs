@@ -5,7 +5,6 @@ using System.Linq;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Event;
-using BelraRix.StoreAssistant.Core.TypeDictionaries;
 using BelraRix.StoreAssistant.Core.Properties;
 
 #endregion

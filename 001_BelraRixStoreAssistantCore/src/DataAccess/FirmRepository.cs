@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Event;
-using BelraRix.StoreAssistant.Core.EventHandlers;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Properties;
 using System.Data.Linq;

@@ -5,10 +5,8 @@ using System.Data.Linq;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Event;
 using BelraRix.StoreAssistant.Core.Filter;
-using BelraRix.StoreAssistant.Core.Common;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Properties;
-using BelraRix.StoreAssistant.Core.Security;
 
 namespace BelraRix.StoreAssistant.Core.DataAccess
 {

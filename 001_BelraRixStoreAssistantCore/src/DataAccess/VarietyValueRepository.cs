@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Event;
-using BelraRix.StoreAssistant.Core.TypeDictionaries;
 using BelraRix.StoreAssistant.Core.Properties;
 
 #endregion

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BelraRix.StoreAssistant.Core.Tool;
 using BelraRix.StoreAssistant.Core.Properties;
-using BelraRix.StoreAssistant.Core.AccessRight;
 
 
 namespace BelraRix.StoreAssistant.Core.Model

@@ -12,7 +12,6 @@ namespace BelraRix.StoreAssistant.Core.Model
 	using System;
     using BelraRix.StoreAssistant.Core.BLL;
     using BelraRix.StoreAssistant.Core.Properties;
-    using BelraRix.StoreAssistant.Core.BLL.Exceptions;
 
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.Bills")]
 	public class Bill: ModelBase, INotifyPropertyChanging, INotifyPropertyChanged, IComparable, IEquatable<Bill>

@@ -5,8 +5,8 @@ namespace BelraRix.StoreAssistant.Core.Tool
         /// <summary>
         /// Shadows the WPF MessageBoxResult within this class and adds a Close result.
         /// </summary>
-        public enum MessageBoxResult { Yes, No, Ok, Cancel, Close };
+        public enum MessageBoxResult { Yes, No, Ok, Cancel, Close, None };
 
-        public enum MessageBoxType { ErrorDialog, InformationDialog, ConfirmDialog };
+        public enum MessageBoxType { Error, Information, Confirmation };
     }
 }

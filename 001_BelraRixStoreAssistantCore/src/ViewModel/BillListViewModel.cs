@@ -12,7 +12,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.Helper;
-using BelraRix.StoreAssistant.Core.Contract;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Event;

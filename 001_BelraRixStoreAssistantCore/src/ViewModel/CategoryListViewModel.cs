@@ -7,10 +7,8 @@ using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Command;
 using BelraRix.StoreAssistant.Core.DataAccess;
 using BelraRix.StoreAssistant.Core.Event;
-using BelraRix.StoreAssistant.Core.Exceptions;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Helper;
-using BelraRix.StoreAssistant.Core.Misc;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.Tool;
@@ -287,14 +285,14 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 textForConfirmMessage += SelectedCategory.ToString();
 
                 result = MessageBoxInvoker.Instance.ShowConfirmation(StringResource.Confirm_Category_Delete, StringResource.Selected_Categories, textForConfirmMessage);
-                if (result == CustomMessageBoxHelper.MessageBoxResult.OK)
+                if (result == CustomMessageBoxHelper.MessageBoxResult.Yes)
                 {
                     // A second confirmation spells out the side effects on items and records. Both
-                    // dialogs must return OK before anything is deleted.
+                    // dialogs must return Yes before anything is deleted.
                     logicalConflictsDetailText = StringResource.Category_Delete_WithImplications1 + GlobalUtilities.NewLine + StringResource.Category_Delete_WithImplications2 + GlobalUtilities.NewLine;
                     result = MessageBoxInvoker.Instance.ShowConfirmation(StringResource.Confirm_Category_Delete_WithImplications_Heading, StringResource.Implications, logicalConflictsDetailText);
 
-                    if (result == CustomMessageBoxHelper.MessageBoxResult.OK)
+                    if (result == CustomMessageBoxHelper.MessageBoxResult.Yes)
                     {
                         // A new worker is created for every delete. It does not support
                         // cancellation, so once started the delete runs to the end.

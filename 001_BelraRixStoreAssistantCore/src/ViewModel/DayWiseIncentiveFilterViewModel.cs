@@ -9,7 +9,6 @@ using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Command;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Filter;
-using BelraRix.StoreAssistant.Core.Repository;
 
 namespace BelraRix.StoreAssistant.Core.ViewModel
 {

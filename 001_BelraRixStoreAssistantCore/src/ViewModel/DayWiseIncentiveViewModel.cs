@@ -9,7 +9,6 @@ using System.Windows.Input;
 using BelraRix.StoreAssistant.Core.Command;
 using System.Management;
 using System.ComponentModel;
-using BelraRix.StoreAssistant.Core.View;
 using System.Xml.Serialization;
 using System.Data;
 using System.Collections;

@@ -10,14 +10,11 @@ using System.Windows.Input;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Command;
 using BelraRix.StoreAssistant.Core.DataAccess;
-using BelraRix.StoreAssistant.Core.Enum;
 using BelraRix.StoreAssistant.Core.Event;
 using BelraRix.StoreAssistant.Core.Filter;
-using BelraRix.StoreAssistant.Core.Finder;
 using BelraRix.StoreAssistant.Core.Helper;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
-using BelraRix.StoreAssistant.Core.Report;
 using BelraRix.StoreAssistant.Core.Tool;
 
 

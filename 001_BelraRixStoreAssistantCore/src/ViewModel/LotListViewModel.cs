@@ -15,7 +15,6 @@ using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.Report.DataSet;
 using BelraRix.StoreAssistant.Core.Tool;
-using BelraRix.StoreAssistant.Core.ViewModel.Dialog;
 
 namespace BelraRix.StoreAssistant.Core.ViewModel
 {

@@ -11,11 +11,10 @@ using System.Windows.Input;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.Model;
-using BelraRix.StoreAssistant.Core.User_Interface_Event;
 using BelraRix.StoreAssistant.Core.Filter;
-using BelraRix.StoreAssistant.Core.DAO;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Command;
+using License = BelraRix.StoreAssistant.Core.Model.License;
 
 namespace BelraRix.StoreAssistant.Core.ViewModel
 {
@@ -1506,14 +1505,14 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
                 String id = readingTool.GetText(BelraRix.StoreAssistant.LicenseManager.Globals.GlobalUtilities.StartTagId, BelraRix.StoreAssistant.LicenseManager.Globals.GlobalUtilities.EndTagId);
 
-                if (id != null)
+                if (!id.IsEmpty())
                 {
                     string currentId = GetID();
                     if (id.Equals(currentId) == true)
                     {
                         String key = readingTool.GetText(BelraRix.StoreAssistant.LicenseManager.Globals.GlobalUtilities.StartTagKey, BelraRix.StoreAssistant.LicenseManager.Globals.GlobalUtilities.EndTagKey);
 
-                        if (key != null)
+                        if (!key.IsEmpty())
                         {
                             license = new License();
                             license.Key = key;

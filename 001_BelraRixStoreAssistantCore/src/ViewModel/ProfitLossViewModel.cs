@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using BelraRix.StoreAssistant.Core.Command;
 using BelraRix.StoreAssistant.Core.BLL;
-using BelraRix.StoreAssistant.Core.ReportLabel;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.Helper;
 using BelraRix.StoreAssistant.Core.Model;

@@ -12,7 +12,6 @@ using BelraRix.StoreAssistant.Core.DataAccess;
 using BelraRix.StoreAssistant.Core.Event;
 using BelraRix.StoreAssistant.Core.Filter;
 using BelraRix.StoreAssistant.Core.Helper;
-using BelraRix.StoreAssistant.Core.Implementor;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.Report.DataSet;

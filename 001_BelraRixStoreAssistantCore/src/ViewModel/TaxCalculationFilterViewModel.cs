@@ -313,7 +313,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 else
                 {
                     itemFilter.CategoryIds.Add(SelectedCategory.CategoryId);
-                    List<long> childrenCategoryIds = SelectedCategory.ChildrenCategoryIds;
+                    IList<long> childrenCategoryIds = SelectedCategory.ChildrenCategoryIds;
 
                     foreach (long childrenCategoryId in childrenCategoryIds)
                     {

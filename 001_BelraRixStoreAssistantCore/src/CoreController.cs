@@ -1,0 +1,130 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+using BelraRix.StoreAssistant.Core.BLL;
+using BelraRix.StoreAssistant.Core.Properties;
+using BelraRix.StoreAssistant.Core.ViewModel;
+
+namespace BelraRix.StoreAssistant.Core
+{
+    /// <summary>
+    /// Starts and ends the program: creates the repositories and the main view model, logs the
+    /// user on, shows the main view and loads the default firm (which runs the licence check).
+    /// </summary>
+    public class CoreController
+    {
+        #region Statics
+        private static readonly CoreController _instance = new CoreController();
+
+        /// <summary>
+        /// The one controller of the program.
+        /// </summary>
+        public static CoreController Instance
+        {
+            get { return _instance; }
+        }
+        #endregion
+
+        #region Fields
+        private RepositoryManager _repositoryManager;
+        private MainWndViewModel _mainWndViewModel;
+        private bool _isStartedByApplication;
+        #endregion
+
+        #region Constructor
+        private CoreController()
+        {
+        }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// The navigation actions that open the program's windows, handed over by the start.
+        /// </summary>
+        public INavigationActions NavigationActions { get; private set; }
+
+        public string ApplicationName
+        {
+            get { return StringResource.ApplicationName; }
+        }
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Starts the program within the running WPF application, whose App implements the
+        /// navigation actions.
+        /// </summary>
+        public void PerformStartup()
+        {
+            _isStartedByApplication = true;
+            // The log-on dialog closes before the main window opens, so the application ends only
+            // when it is told to.
+            Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            PerformStartup(Application.Current as INavigationActions);
+        }
+
+        /// <summary>
+        /// Starts the program with the given navigation actions.
+        /// </summary>
+        public void PerformStartup(INavigationActions navigationActions)
+        {
+            if (navigationActions == null)
+            {
+                throw new ArgumentNullException("navigationActions");
+            }
+            NavigationActions = navigationActions;
+
+            DateTime installationDate = DateTime.MinValue;
+            ReadInstallationDate(ref installationDate);
+
+            _repositoryManager = new RepositoryManager();
+            _mainWndViewModel = new MainWndViewModel(ref _repositoryManager);
+
+            if (_mainWndViewModel.LogOn() != true)
+            {
+                PerformShutdown();
+                return;
+            }
+
+            NavigationActions.ShowMainView(_mainWndViewModel);
+            _mainWndViewModel.LoadDefaultFirm();
+        }
+
+        /// <summary>
+        /// Saves the settings and ends the program.
+        /// </summary>
+        public void PerformShutdown()
+        {
+            Settings.Default.Save();
+            if (_isStartedByApplication)
+            {
+                ShutdownApplication();
+            }
+        }
+
+        /// <summary>
+        /// Gives the date of the program's first start, which is written to the settings on that
+        /// start.
+        /// </summary>
+        public void ReadInstallationDate(ref DateTime installationDate)
+        {
+            if (Settings.Default.InstallationDate == DateTime.MinValue)
+            {
+                Settings.Default.InstallationDate = DateTime.Now.NullifyTimeComponant();
+                Settings.Default.Save();
+            }
+            installationDate = Settings.Default.InstallationDate;
+        }
+
+        /// <summary>
+        /// Kept apart so that WPF is loaded only by a program that runs in WPF.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShutdownApplication()
+        {
+            Application.Current.Shutdown();
+        }
+        #endregion
+    }
+}
