@@ -78,7 +78,9 @@ namespace BelraRix.StoreAssistant.Core
             DateTime installationDate = DateTime.MinValue;
             ReadInstallationDate(ref installationDate);
 
+            // Only the user store is needed to log on; the others are made for the logged-on user.
             _repositoryManager = new RepositoryManager();
+            _repositoryManager.CreateRepositories(false);
             _mainWndViewModel = new MainWndViewModel(ref _repositoryManager);
 
             if (_mainWndViewModel.LogOn() != true)
@@ -86,6 +88,7 @@ namespace BelraRix.StoreAssistant.Core
                 PerformShutdown();
                 return;
             }
+            _repositoryManager.CreateRepositories(true);
 
             NavigationActions.ShowMainView(_mainWndViewModel);
             _mainWndViewModel.LoadDefaultFirm();

@@ -1,0 +1,35 @@
+namespace BelraRix.StoreAssistant.Core.Helper
+{
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using BelraRix.StoreAssistant.Core.Model;
+
+    /// <summary>
+    /// A variety distribution of a lot in readable form: the lot and one variety value per
+    /// variety feature, e.g. Size M and Colour Red.
+    /// </summary>
+    public class VarietyDistribution
+    {
+        public Lot Lot { get; set; }
+
+        public ObservableCollection<VarietyValue> VarietyValueList { get; set; }
+
+        /// <summary>
+        /// Gives a new, unsaved detail holding the lot's id, when a lot is set, and the ids of the
+        /// variety values as its combination.
+        /// </summary>
+        public ItemVarietyDistributionDetail ToItemVarietyDistributionDetail()
+        {
+            ItemVarietyDistributionDetail itemVarietyDistributionDetail = new ItemVarietyDistributionDetail();
+
+            if (this.Lot != null)
+            {
+                itemVarietyDistributionDetail.LotId = this.Lot.LotId;
+            }
+
+            itemVarietyDistributionDetail.VarietyValueCombination = this.VarietyValueList.Select(v => v.VarietyValueId).ToList();
+
+            return itemVarietyDistributionDetail;
+        }
+    }
+}
