@@ -1,0 +1,65 @@
+using System.IO;
+
+using BelraRix.StoreAssistant.Core;
+using BelraRix.StoreAssistant.Core.Properties;
+using BelraRix.StoreAssistant.Core.ViewModel;
+using BelraRix.StoreAssistant.Tests.Support;
+using Xunit;
+
+namespace BelraRix.StoreAssistant.Tests.Jobs
+{
+    public class StartTests : StoreTest
+    {
+        [Fact]
+        public void FirstStartMakesTheFirstFirmAndTheNextStartLoadsItAsAnEvaluationCopy()
+        {
+            Start();
+
+            Assert.Equal(new[] { StringResource.Error_Firm_NoDefaultFirm }, Navigation.Errors);
+            Assert.Equal("admin", Main.CurrentUser.UserName);
+            Assert.Equal("Corner Store", Main.CurrentFirm.FirmName);
+
+            // The second start opens the last used firm and, with no licence, the demo warning.
+            string warning = null;
+            Restart();
+            Navigation.On<DemoWarningViewModel>(vm =>
+            {
+                warning = vm.DemoWarningText;
+                vm.ContinueEvaluationCommand.Execute(null);
+            });
+            Start();
+
+            Assert.Empty(Navigation.Errors);
+            Assert.Equal("Corner Store", Main.CurrentFirm.FirmName);
+            Assert.Contains(GlobalUtilities.MaxEvaluationPeriode.ToString(), warning);
+            Assert.False(Main.IsGenuine());
+        }
+
+        [Theory]
+        [InlineData("admin", "wrong")]
+        [InlineData("", "admin")]
+        public void WrongOrEmptyCredentialsAreRefusedAndTheProgramEnds(string userName, string password)
+        {
+            Start(userName, password);
+
+            Assert.Null(Main);
+            Assert.Single(Navigation.Errors);
+            Assert.DoesNotContain("ShowFirmListDialog", Navigation.Shown);
+        }
+
+        [Fact]
+        public void LicenceFileThatDoesNotDecryptIsRefused()
+        {
+            Start();
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Id></Id><Key>K</Key>");
+            Navigation.PickedFile = file;
+
+            Main.InstallLicenseCommand.Execute(null);
+
+            Assert.Contains(StringResource.InValidLIcenseInstalledText, Navigation.Errors[Navigation.Errors.Count - 1]);
+            Assert.False(Main.IsGenuine());
+            File.Delete(GlobalUtilities.GetInstallationPath() + GlobalUtilities.LicenseFileName + "." + GlobalUtilities.LicenseFileExtension);
+        }
+    }
+}
