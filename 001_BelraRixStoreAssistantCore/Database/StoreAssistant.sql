@@ -2,7 +2,7 @@
 -- mappings of the entities in src/Model, followed by the rows a first start needs.
 -- Tables are created parents first. ON DELETE CASCADE follows the associations marked
 -- DeleteRule = "CASCADE"; every other foreign key is NO ACTION.
--- The UNIQUE constraints carry the names that the repositories look for in the error messages.
+-- The UNIQUE and CHECK constraints carry the names that the repositories look for in the error messages.
 
 CREATE TABLE [dbo].[Firms] (
     [FirmId] BIGINT IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -16,7 +16,8 @@ CREATE TABLE [dbo].[Firms] (
     [CurrencySymbol] VARCHAR(3) NOT NULL,
     [BSIRegular] VARCHAR(1) NOT NULL,
     [BSIHidden] VARCHAR(1) NOT NULL,
-    CONSTRAINT [UK_Firms_FirmName] UNIQUE ([FirmName])
+    CONSTRAINT [UK_Firms_FirmName] UNIQUE ([FirmName]),
+    CONSTRAINT [Firms_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime])
 )
 GO
 
@@ -64,7 +65,8 @@ CREATE TABLE [dbo].[Taxes] (
     [FirmId] BIGINT NOT NULL,
     CONSTRAINT [UK_Taxes_TaxName_FirmId] UNIQUE ([TaxName], [FirmId]),
     CONSTRAINT [UK_Taxes_TaxCode_FirmId] UNIQUE ([TaxCode], [FirmId]),
-    CONSTRAINT [FK_Taxes_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId])
+    CONSTRAINT [FK_Taxes_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]),
+    CONSTRAINT [Taxes_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime])
 )
 GO
 
@@ -78,7 +80,8 @@ CREATE TABLE [dbo].[Vendors] (
     [VendorPhone] VARCHAR(16) NULL,
     [ShortName] VARCHAR(8) NOT NULL,
     CONSTRAINT [UK_Vendors_VendorName_FirmId] UNIQUE ([VendorName], [FirmId]),
-    CONSTRAINT [FK_Vendors_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE
+    CONSTRAINT [FK_Vendors_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE,
+    CONSTRAINT [Vendors_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime])
 )
 GO
 
@@ -113,7 +116,9 @@ CREATE TABLE [dbo].[Items] (
     [EditionDateTime] DATETIME NOT NULL,
     CONSTRAINT [UK_Items_ItemName_CategoryId] UNIQUE ([ItemName], [CategoryId]),
     CONSTRAINT [UK_Items_ShortCode_CategoryId] UNIQUE ([ShortCode], [CategoryId]),
-    CONSTRAINT [FK_Items_Categories] FOREIGN KEY ([CategoryId]) REFERENCES [dbo].[Categories] ([CategoryId])
+    CONSTRAINT [FK_Items_Categories] FOREIGN KEY ([CategoryId]) REFERENCES [dbo].[Categories] ([CategoryId]),
+    CONSTRAINT [Items_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime]),
+    CONSTRAINT [CK_Items_MinQtyForLowStockAlertNonNegative] CHECK ([MinQtyForLowStockAlert] >= 0)
 )
 GO
 
@@ -144,7 +149,8 @@ CREATE TABLE [dbo].[FYInfos] (
     [CreationDateTime] DATETIME NOT NULL,
     [EditionDateTime] DATETIME NOT NULL,
     CONSTRAINT [UK_FYInfos_FYStartYear_FirmId] UNIQUE ([FYStartYear], [FirmId]),
-    CONSTRAINT [FK_FYInfos_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE
+    CONSTRAINT [FK_FYInfos_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE,
+    CONSTRAINT [FYInfos_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime])
 )
 GO
 
@@ -158,7 +164,9 @@ CREATE TABLE [dbo].[Staffs] (
     [EditionDateTime] DATETIME NOT NULL,
     CONSTRAINT [UK_Staffs_StaffName_FirmId] UNIQUE ([StaffName], [FirmId]),
     CONSTRAINT [UK_Staffs_StaffCode_FirmId] UNIQUE ([StaffCode], [FirmId]),
-    CONSTRAINT [FK_Staffs_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE
+    CONSTRAINT [FK_Staffs_Firms] FOREIGN KEY ([FirmId]) REFERENCES [dbo].[Firms] ([FirmId]) ON DELETE CASCADE,
+    CONSTRAINT [Staffs_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime]),
+    CONSTRAINT [Staffs_CK_StaffCodeMustBeZeroOrGreater] CHECK ([StaffCode] >= 0)
 )
 GO
 
@@ -167,7 +175,8 @@ CREATE TABLE [dbo].[IncentiveRates] (
     [StaffId] BIGINT NOT NULL,
     [FYInfoId] BIGINT NOT NULL,
     [Rate] FLOAT NOT NULL,
-    CONSTRAINT [FK_IncentiveRates_Staffs] FOREIGN KEY ([StaffId]) REFERENCES [dbo].[Staffs] ([StaffId]) ON DELETE CASCADE
+    CONSTRAINT [FK_IncentiveRates_Staffs] FOREIGN KEY ([StaffId]) REFERENCES [dbo].[Staffs] ([StaffId]) ON DELETE CASCADE,
+    CONSTRAINT [CK_IncentiveRates_RateNonNegative] CHECK ([Rate] >= 0)
 )
 GO
 
@@ -191,7 +200,13 @@ CREATE TABLE [dbo].[Lots] (
     [FYInfoId] BIGINT NOT NULL,
     CONSTRAINT [FK_Lots_Vendors] FOREIGN KEY ([VendorId]) REFERENCES [dbo].[Vendors] ([VendorId]),
     CONSTRAINT [FK_Lots_Items] FOREIGN KEY ([ItemId]) REFERENCES [dbo].[Items] ([ItemId]) ON DELETE CASCADE,
-    CONSTRAINT [FK_Lots_FYInfos] FOREIGN KEY ([FYInfoId]) REFERENCES [dbo].[FYInfos] ([FYInfoId])
+    CONSTRAINT [FK_Lots_FYInfos] FOREIGN KEY ([FYInfoId]) REFERENCES [dbo].[FYInfos] ([FYInfoId]),
+    CONSTRAINT [Lots_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime]),
+    CONSTRAINT [CK_Lots_FlatIncentiveAmountNonNegative] CHECK ([FlatIncentiveAmount] >= 0),
+    CONSTRAINT [CK_Lots_GrossIncentiveRateNonNegative] CHECK ([GrossIncentiveRate] >= 0),
+    CONSTRAINT [CK_Lots_PurchasePriceNonNegative] CHECK ([PurchasePrice] >= 0),
+    CONSTRAINT [CK_Lots_QuantityOrderedNonNegative] CHECK ([QuantityOrdered] >= 0),
+    CONSTRAINT [CK_Lots_SellingPriceNonNegative] CHECK ([SellingPrice] >= 0)
 )
 GO
 
@@ -223,7 +238,8 @@ CREATE TABLE [dbo].[Bills] (
     CONSTRAINT [FK_Bills_Staffs] FOREIGN KEY ([StaffId]) REFERENCES [dbo].[Staffs] ([StaffId]),
     CONSTRAINT [FK_Bills_FYInfos] FOREIGN KEY ([FYInfoId]) REFERENCES [dbo].[FYInfos] ([FYInfoId]),
     CONSTRAINT [FK_Bills_Discounts] FOREIGN KEY ([DiscountId]) REFERENCES [dbo].[Discounts] ([DiscountId]) ON DELETE CASCADE,
-    CONSTRAINT [FK_Bills_ExtraCharges] FOREIGN KEY ([ExtraChargeId]) REFERENCES [dbo].[ExtraCharges] ([ExtraChargeId]) ON DELETE CASCADE
+    CONSTRAINT [FK_Bills_ExtraCharges] FOREIGN KEY ([ExtraChargeId]) REFERENCES [dbo].[ExtraCharges] ([ExtraChargeId]) ON DELETE CASCADE,
+    CONSTRAINT [Bills_CK_CreationDateTime_EditionDateTime] CHECK ([EditionDateTime] >= [CreationDateTime])
 )
 GO
 
