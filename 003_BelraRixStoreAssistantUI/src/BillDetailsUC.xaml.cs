@@ -6,7 +6,7 @@ using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI
 {
@@ -143,7 +143,7 @@ namespace BelraRix.StoreAssistant.UI
             }
         }
 
-        private void billItemListDataGrid_InitializingNewItem(object sender, Microsoft.Windows.Controls.InitializingNewItemEventArgs e)
+        private void billItemListDataGrid_InitializingNewItem(object sender, System.Windows.Controls.InitializingNewItemEventArgs e)
         {
 
         }
@@ -153,7 +153,7 @@ namespace BelraRix.StoreAssistant.UI
             ViewModel().OnItemCodeEntered();
         }
 
-        private void billItemListDataGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
+        private void billItemListDataGrid_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
 
         }
@@ -177,14 +177,14 @@ namespace BelraRix.StoreAssistant.UI
             }
         }
 
-        private void billItemListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void billItemListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // Row headers are 1-based, so the row at index 0 shows 1.
             e.Row.Header = e.Row.GetIndex() + 1;
 
             // The Rate column is found by its exact header text. Renaming the header leaves the
             // column's read-only state unchanged. A column with a null header throws here.
-            foreach (Microsoft.Windows.Controls.DataGridColumn column in this.billItemListDataGrid.Columns)
+            foreach (System.Windows.Controls.DataGridColumn column in this.billItemListDataGrid.Columns)
             {
                 if (column.Header.ToString().Equals("Rate"))
                 {
@@ -315,7 +315,7 @@ namespace BelraRix.StoreAssistant.UI
             }
         }
 
-        private void billItemListDataGrid_RowEditEnding(object sender, Microsoft.Windows.Controls.DataGridRowEditEndingEventArgs e)
+        private void billItemListDataGrid_RowEditEnding(object sender, System.Windows.Controls.DataGridRowEditEndingEventArgs e)
         {
             // This runs for both commit and cancel. A row item that is not a BillItemDetail is
             // passed as null.

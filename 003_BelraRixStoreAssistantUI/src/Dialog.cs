@@ -90,7 +90,7 @@ namespace BelraRix.StoreAssistant.UI
             // drh is given to the box as its DataContext. Its ClickedButton is read once
             // ShowDialog returns.
             var drh = new DialogResultHandler();
-            var dw = new DoubleButtonMessageBox(CustomMessageBoxHelper.MessageBoxType.Question);
+            var dw = new DoubleButtonMessageBox(CustomMessageBoxHelper.MessageBoxType.Confirmation);
 
             dw.DataContext = drh;
             dw.Owner = Application.Current.MainWindow;
@@ -125,7 +125,7 @@ namespace BelraRix.StoreAssistant.UI
             string button2Text)
         {
             var drh = new DialogResultHandler();
-            var dw = new DoubleButtonDetailedMessageBox(CustomMessageBoxHelper.MessageBoxType.Question);
+            var dw = new DoubleButtonDetailedMessageBox(CustomMessageBoxHelper.MessageBoxType.Confirmation);
 
             dw.DataContext = drh;
             dw.Owner = Application.Current.MainWindow;

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using BelraRix.StoreAssistant.Core.Schema;
-using BelraRix.StoreAssistant.Core.Data;
 
 namespace BelraRix.StoreAssistant.UI
 {

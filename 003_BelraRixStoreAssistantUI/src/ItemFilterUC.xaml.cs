@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core;
-using BelraRix.StoreAssistant.Core.Service;
 using BelraRix.StoreAssistant.Core.ViewModel;
 
 namespace BelraRix.StoreAssistant.UI

@@ -1,6 +1,6 @@
 using System.Windows;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using Microsoft.Windows.Controls.Primitives;
+using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.Tool;
-using BelraRix.FIFO.MVVMFramework;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.Core.BLL;
 

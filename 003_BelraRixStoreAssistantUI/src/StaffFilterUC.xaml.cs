@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant;
-using BelraRix.StoreAssistant.Core.Service;
-using BelraRix.StoreAssistant.Core.Entity;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using BelraRix.Core;
 using System.Linq.Expressions;
 using BelraRix.StoreAssistant.UI.View;
 

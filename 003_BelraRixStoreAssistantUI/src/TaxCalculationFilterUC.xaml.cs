@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.ViewModel;

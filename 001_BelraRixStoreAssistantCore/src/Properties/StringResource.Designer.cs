@@ -3441,6 +3441,15 @@ namespace BelraRix.StoreAssistant.Core.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Month-wise Incentive Report.
+        /// </summary>
+        public static string MonthWiseIncentiveListReportTitle {
+            get {
+                return ResourceManager.GetString("MonthWiseIncentiveListReportTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Month-wise Incentives.
         /// </summary>
         public static string MonthWiseIncentiveTitle {

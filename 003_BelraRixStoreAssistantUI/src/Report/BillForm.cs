@@ -9,7 +9,6 @@ using System.Text;
 using System.Windows.Forms;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.BLL;
-using BelraRix.StoreAssistant.Core.Domain;
 using BelraRix.StoreAssistant.Core.Properties;
 using Microsoft.Reporting.WinForms;
 using System.Drawing;

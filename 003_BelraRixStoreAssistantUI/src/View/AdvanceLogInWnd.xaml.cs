@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using BelraRix.StoreAssistant.UI.UserControls;
 using BelraRix.StoreAssistant.Core.Tool;
 using BelraRix.StoreAssistant.Core;
-using BelraRix.StoreAssistant.Core.Enum;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 
 using BelraRix.StoreAssistant.Core.ViewModel;
 
@@ -51,6 +51,40 @@ namespace BelraRix.StoreAssistant.UI.View
             return this.DataContext as BarcodeListViewModel;
         }
 
+        /// <summary>
+        /// Rebuilds every column from the item's variety features: column i shows
+        /// VarietyDistribution.VarietyValueList[i] of each barcode, and the last column the number of
+        /// labels to print. With no view model (the DataContext cleared) the grid is left empty.
+        /// </summary>
+        private void UpdateColumnStructure()
+        {
+            barcodeDetailsDataGrid.Columns.Clear();
+            if (ViewModel() == null)
+            {
+                barcodeDetailsDataGrid.ItemsSource = null;
+                return;
+            }
+            var varityFeatureList = ViewModel().GetVarietyFeatureList();
+            barcodeDetailsDataGrid.ItemsSource = ViewModel().BarcodeList;
+            if (varityFeatureList != null)
+            {
+                for (int i = 0; i < varityFeatureList.Count; i++)
+                {
+                    var column = new DataGridTextColumn();
+                    column.Header = varityFeatureList[i].VarietyFeatureName;
+                    column.IsReadOnly = true;
+                    column.Binding = new System.Windows.Data.Binding("VarietyDistribution.VarietyValueList[" + i + "].VarietyValueName");
+                    barcodeDetailsDataGrid.Columns.Add(column);
+                }
+
+                var quantityColumn = new DataGridTextColumn();
+                quantityColumn.Header = Core.Properties.StringResource.Quantity;
+                quantityColumn.Binding = new System.Windows.Data.Binding("BarcodeQuantity");
+                barcodeDetailsDataGrid.Columns.Add(quantityColumn);
+            }
+            barcodeDetailsDataGrid.UpdateLayout();
+        }
+
         private void barcodeDetailsDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
@@ -67,7 +101,7 @@ namespace BelraRix.StoreAssistant.UI.View
             UpdateColumnStructure();
         }
 
-        private void barcodeDetailsDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void barcodeDetailsDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // GetIndex is zero-based, so headers are one-based: the row at index 0 shows 1 and the
             // row at index 4 shows 5.

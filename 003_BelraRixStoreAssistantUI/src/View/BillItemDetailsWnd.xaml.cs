@@ -2,10 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using BelraRix.StoreAssistant.Core.Model;
-using BelraRix.StoreAssistant.Core.Service;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using Microsoft.Windows.Controls;
-using DataGridTextColumn = Microsoft.Windows.Controls.DataGridTextColumn;
+using System.Windows.Controls;
+using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

@@ -143,7 +143,7 @@ namespace BelraRix.StoreAssistant.UI.View
         /// </summary>
         /// <param name="sender">Sender of the Event.</param>
         /// <param name="e">DataGridRowEventArgs object containing event details.</param>
-        private void billListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void billListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // GetIndex is zero-based, so the first row shows 1. The header tracks position, not
             // the bill, and is set again whenever a row container is loaded or reused.

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using BelraRix.StoreAssistant.Core.Entity;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using BelraRix.StoreAssistant.Core;
-using BelraRix.StoreAssistant.Core.Administration;
 using BelraRix.StoreAssistant.Core.ViewModel;
 
 namespace BelraRix.StoreAssistant.UI.View

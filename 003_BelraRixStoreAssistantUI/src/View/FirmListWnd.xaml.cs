@@ -70,7 +70,7 @@ namespace BelraRix.StoreAssistant.UI.View
         }
         #endregion
 
-        private void firmListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void firmListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // Row headers are 1-based. The row at index 0 shows 1.
             e.Row.Header = e.Row.GetIndex() + 1;

@@ -1,6 +1,5 @@
 using System.Windows;
 using BelraRix.StoreAssistant.Core;
-using BelraRix.StoreAssistant.Core.Administration;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -79,7 +78,7 @@ namespace BelraRix.StoreAssistant.UI.View
             
         }
 
-        private void varietyFeatureDistributionDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void varietyFeatureDistributionDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
         }
     }

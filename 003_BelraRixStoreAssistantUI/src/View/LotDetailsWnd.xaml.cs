@@ -1,11 +1,9 @@
 using BelraRix.StoreAssistant.Core.BLL;
-using BelraRix.StoreAssistant.Core.Interface;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using BelraRix.StoreAssistant.Core.Specs;
 using System.Windows.Input;
 
 namespace BelraRix.StoreAssistant.UI.View
@@ -150,6 +148,35 @@ namespace BelraRix.StoreAssistant.UI.View
                 tbxNoVarietyWarning.Visibility = Visibility.Visible;
             }          
             UpdateColumnStructure();
+        }
+
+        /// <summary>
+        /// Rebuilds every column from the item's variety features: column i shows
+        /// VarietyValueList[i] of each variety row. With no view model (the DataContext cleared)
+        /// the grid is left empty.
+        /// </summary>
+        private void UpdateColumnStructure()
+        {
+            varietyDistributionDataGrid.Columns.Clear();
+            if (ViewModel() == null)
+            {
+                varietyDistributionDataGrid.ItemsSource = null;
+                return;
+            }
+            var varityFeatureList = ViewModel().GetVarietyFeatureList();
+            varietyDistributionDataGrid.ItemsSource = ViewModel().VarietyDistributionList;
+            if (varityFeatureList != null)
+            {
+                for (int i = 0; i < varityFeatureList.Count; i++)
+                {
+                    var column = new DataGridTextColumn();
+                    column.Header = varityFeatureList[i].VarietyFeatureName;
+                    column.IsReadOnly = true;
+                    column.Binding = new System.Windows.Data.Binding("VarietyValueList[" + i + "].VarietyValueName");
+                    varietyDistributionDataGrid.Columns.Add(column);
+                }
+            }
+            varietyDistributionDataGrid.UpdateLayout();
         }
 
         private void varietyDistributionDataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)

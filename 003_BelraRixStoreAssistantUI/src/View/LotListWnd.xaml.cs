@@ -4,9 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.BLL;
-using BelraRix.StoreAssistant.Core.Specs;
 using System.Windows.Input;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI.View
 {
@@ -73,11 +72,11 @@ namespace BelraRix.StoreAssistant.UI.View
         {
         }
 
-        private void lotListDataGrid_RowEditEnding(object sender, Microsoft.Windows.Controls.DataGridRowEditEndingEventArgs e)
+        private void lotListDataGrid_RowEditEnding(object sender, System.Windows.Controls.DataGridRowEditEndingEventArgs e)
         {
         }
 
-        private void lotListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void lotListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // Row headers are numbered from 1 because GetIndex counts from 0. Rows are greyed out
             // by matching the type name as a string, so renaming that class silently stops the

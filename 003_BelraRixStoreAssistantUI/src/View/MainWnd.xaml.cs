@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using BelraRix.StoreAssistant.Core.Commands;
 using System.Windows.Input;
 
 namespace BelraRix.StoreAssistant.UI.View

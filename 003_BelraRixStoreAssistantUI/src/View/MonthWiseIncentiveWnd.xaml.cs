@@ -4,7 +4,7 @@ namespace BelraRix.StoreAssistant.UI.View
     using System.Windows.Input;
     using Control;
     using Core.ViewModel;
-    using Microsoft.Windows.Controls;
+    using System.Windows.Controls;
 
     public partial class MonthWiseIncentiveWnd
     {

@@ -95,7 +95,7 @@ namespace BelraRix.StoreAssistant.UI.View
         /// </summary>
         /// <param name="sender">Sender of the Event.</param>
         /// <param name="e">DataGridRowEventArgs object containing event details.</param>
-        private void purchaseListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void purchaseListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // GetIndex is zero-based, so the first row shows 1 and the tenth shows 10. The header
             // follows the row's position, not its item, and is set again whenever a row container

@@ -21,7 +21,7 @@ namespace BelraRix.StoreAssistant.UI.View
             {
                 case CustomMessageBoxHelper.MessageBoxType.Error: imgNotification.Source = BitmapLoader.LoadBitmap(ImageResource.MessageBoxError);
                     break;
-                case CustomMessageBoxHelper.MessageBoxType.Informatiom: imgNotification.Source = BitmapLoader.LoadBitmap(ImageResource.MessageBoxInformation);
+                case CustomMessageBoxHelper.MessageBoxType.Information: imgNotification.Source = BitmapLoader.LoadBitmap(ImageResource.MessageBoxInformation);
                     break;
                 case CustomMessageBoxHelper.MessageBoxType.Confirmation: imgNotification.Source = BitmapLoader.LoadBitmap(ImageResource.MessageBoxConfirmation);
                     break;

@@ -4,7 +4,6 @@ using BelraRix.StoreAssistant.UI.ViewModel;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.UI.Properties;
 using BelraRix.StoreAssistant.UI;
-using BelraRix.FIFO.MVVMFramework;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

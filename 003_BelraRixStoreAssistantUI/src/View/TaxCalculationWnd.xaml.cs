@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BelraRix.StoreAssistant.UI.Base;
-using ConfigHelper = BelraRix.StoreAssistant.UI.Helper.ConfigHelper;
 
 namespace BelraRix.StoreAssistant.UI.View
 {
@@ -68,7 +66,7 @@ namespace BelraRix.StoreAssistant.UI.View
         #endregion Button Fucntionality
 
         #region grid Loading Rows
-        private void taxListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void taxListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // GetIndex is zero-based, so the header numbers rows from 1. The event fires again
             // when a row is reused, so the number follows its current position.

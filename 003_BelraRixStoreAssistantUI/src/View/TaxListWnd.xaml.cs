@@ -11,7 +11,7 @@ namespace BelraRix.StoreAssistant.UI.View
     using System.Windows;
     using System.Windows.Input;
     using Core.ViewModel;
-    using Microsoft.Windows.Controls;
+    using System.Windows.Controls;
 
     #endregion
 

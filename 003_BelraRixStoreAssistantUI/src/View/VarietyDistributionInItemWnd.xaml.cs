@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using BelraRix.StoreAssistant.Core;
-using BelraRix.StoreAssistant.Core.Entity;
 using BelraRix.StoreAssistant.Core.ViewModel;
 
 namespace BelraRix.StoreAssistant.UI.View

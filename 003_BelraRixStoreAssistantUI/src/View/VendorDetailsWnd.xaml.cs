@@ -1,5 +1,4 @@
 using BelraRix.StoreAssistant.UI.ViewModel;
-using BelraRix.StoreAssistant.UI.Controller;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using BelraRix.Core;
 using BelraRix.StoreAssistant.UI.View;
 
 namespace BelraRix.StoreAssistant.UI.ViewModel

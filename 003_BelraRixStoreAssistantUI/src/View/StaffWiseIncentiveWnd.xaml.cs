@@ -46,7 +46,7 @@ namespace BelraRix.StoreAssistant.UI.View
         {
         }
 
-        private void incentiveListDataGrid_LoadingRow(object sender, Microsoft.Windows.Controls.DataGridRowEventArgs e)
+        private void incentiveListDataGrid_LoadingRow(object sender, System.Windows.Controls.DataGridRowEventArgs e)
         {
             // GetIndex is zero-based, so index 0 shows header 1. LoadingRow fires again whenever a
             // row is reused, so the number follows the row's current position.

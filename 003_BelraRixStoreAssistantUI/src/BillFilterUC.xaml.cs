@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using BelraRix.StoreAssistant.Core.BLL;
-using BelraRix.StoreAssistant.Core.Entities.Criteria;
 using BelraRix.StoreAssistant.Core.ViewModel;
 
 namespace BelraRix.StoreAssistant.UI
