@@ -32,5 +32,16 @@ namespace BelraRix.StoreAssistant.UI.View
         #endregion
 
         
+        /// <summary>
+        /// A PasswordBox can not be bound, so the passwords are handed to the view model here.
+        /// Click is raised before the button's SaveCommand runs.
+        /// </summary>
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            ChangePasswordViewModel viewModel = this.DataContext as ChangePasswordViewModel;
+            viewModel.CurrentPassword = pbxPassword.Password;
+            viewModel.NewPassword = pbxPassword_Copy.Password;
+            viewModel.ConfirmPassword = pbxPassword_Copy1.Password;
+        }
     }
 }
