@@ -15,6 +15,11 @@ namespace BelraRix.StoreAssistant.Core.Helper
         public ObservableCollection<VarietyValue> VarietyValueList { get; set; }
 
         /// <summary>
+        /// The quantity ordered of the variety, as shown in the lot details grid.
+        /// </summary>
+        public double QuantityOrdered { get; set; }
+
+        /// <summary>
         /// Gives a new, unsaved detail holding the lot's id, when a lot is set, and the ids of the
         /// variety values as its combination.
         /// </summary>

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls.Primitives;
 
 namespace BelraRix.StoreAssistant.UI.View
 {
@@ -45,9 +46,23 @@ namespace BelraRix.StoreAssistant.UI.View
 
         }
 
+        /// <summary>
+        /// The window shares the lot's view model, whose CloseCommand would close the lot details
+        /// too, so it closes itself; the choice is dropped.
+        /// </summary>
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            this.Close();
+        }
 
+        /// <summary>
+        /// Hands the choice to the lot's view model, which stores it with the lot, and closes only
+        /// this window.
+        /// </summary>
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            rbIsHiddenYes.GetBindingExpression(ToggleButton.IsCheckedProperty).UpdateSource();
+            this.Close();
         }
     }
 }

@@ -79,7 +79,7 @@ namespace BelraRix.StoreAssistant.UI.View
 
                 var quantityColumn = new DataGridTextColumn();
                 quantityColumn.Header = Core.Properties.StringResource.Quantity;
-                quantityColumn.Binding = new System.Windows.Data.Binding("BarcodeQuantity");
+                quantityColumn.Binding = new System.Windows.Data.Binding("BarcodeQuantity") { UpdateSourceTrigger = System.Windows.Data.UpdateSourceTrigger.PropertyChanged };
                 barcodeDetailsDataGrid.Columns.Add(quantityColumn);
             }
             barcodeDetailsDataGrid.UpdateLayout();

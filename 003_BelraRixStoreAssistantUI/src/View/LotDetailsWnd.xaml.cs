@@ -45,6 +45,9 @@ namespace BelraRix.StoreAssistant.UI.View
         {
             // btnOk_Click makes the same call, so HandleQuaniityEnteredEvent may run more than
             // once for one edit.
+            // The typed quantity is handed to the view model first, as the binding's own
+            // LostFocus update may come after this handler.
+            tbxCode.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             ViewModel().HandleQuaniityEnteredEvent();
         }
 
@@ -176,6 +179,11 @@ namespace BelraRix.StoreAssistant.UI.View
                     varietyDistributionDataGrid.Columns.Add(column);
                 }
             }
+            var quantityColumn = new DataGridTextColumn();
+            quantityColumn.Header = "Quantity";
+            quantityColumn.IsReadOnly = true;
+            quantityColumn.Binding = new System.Windows.Data.Binding("QuantityOrdered");
+            varietyDistributionDataGrid.Columns.Add(quantityColumn);
             varietyDistributionDataGrid.UpdateLayout();
         }
 
