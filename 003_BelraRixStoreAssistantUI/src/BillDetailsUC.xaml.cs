@@ -95,6 +95,8 @@ namespace BelraRix.StoreAssistant.UI
             if (dpStartDate.SelectedDate.HasValue)
             {
                 tbxdate.Text = dpStartDate.SelectedDate.Value.ToStringInDDMMYYYYFormat();
+                // The date box sends its text on losing focus; a picked date is sent at once.
+                tbxdate.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             }
         }
 

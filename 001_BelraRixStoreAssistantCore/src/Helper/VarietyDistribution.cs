@@ -20,6 +20,11 @@ namespace BelraRix.StoreAssistant.Core.Helper
         public double QuantityOrdered { get; set; }
 
         /// <summary>
+        /// The quantity in stock of the variety, as shown in the bill item details grid.
+        /// </summary>
+        public double QuantityInStock { get; set; }
+
+        /// <summary>
         /// Gives a new, unsaved detail holding the lot's id, when a lot is set, and the ids of the
         /// variety values as its combination.
         /// </summary>

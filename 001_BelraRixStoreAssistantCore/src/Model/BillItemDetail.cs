@@ -127,6 +127,7 @@ namespace BelraRix.StoreAssistant.Core.Model
                     this.SendPropertyChanging();
                     this._Quantity = value;
                     this.SendPropertyChanged("Quantity");
+                    this.SendPropertyChanged("Amount");
                 }
             }
         }
@@ -146,6 +147,7 @@ namespace BelraRix.StoreAssistant.Core.Model
                     this.SendPropertyChanging();
                     this._SellingPrice = value;
                     this.SendPropertyChanged("SellingPrice");
+                    this.SendPropertyChanged("Amount");
                 }
             }
         }

@@ -254,7 +254,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     if (itemVarietyDistributionDetail.IsDefault == isDefaultOnly)
                     {
                         _itemVarietyDistributionDetails.Add(itemVarietyDistributionDetail);
-                        _varietyDistributions.Add(GlobalUtilities.ItemVarietyDistributionDetailToVarietyDistribution(itemVarietyDistributionDetail, _repositoryManager));
+                        VarietyDistribution varietyDistribution = GlobalUtilities.ItemVarietyDistributionDetailToVarietyDistribution(itemVarietyDistributionDetail, _repositoryManager);
+                        varietyDistribution.QuantityInStock = itemVarietyDistributionDetail.QuantityInStock;
+                        _varietyDistributions.Add(varietyDistribution);
                     }
                 }
             }

@@ -410,8 +410,25 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 }
                 
                 OnPropertyChanged("SelectedStaff");                               
+                OnPropertyChanged("SelectedStaffId");
             }
         }       
+
+        /// <summary>
+        /// The id of the bill's staff, for a staff list whose items are other instances of the
+        /// same staff; setting it selects the staff of that id from StaffList.
+        /// </summary>
+        public long SelectedStaffId
+        {
+            get
+            {
+                return _bill.StaffId;
+            }
+            set
+            {
+                this.SelectedStaff = _staffs.Where(s => s.StaffId == value).FirstOrDefault();
+            }
+        }
 
         public ObservableCollection<Staff> StaffList
         {

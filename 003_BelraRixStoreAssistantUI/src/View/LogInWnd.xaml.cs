@@ -73,6 +73,17 @@ namespace BelraRix.StoreAssistant.UI.View
             this.tbxUserName.Focus();
         }
 
+        /// <summary>
+        /// EventHandler for the PasswordChanged event.
+        /// A PasswordBox can not be bound, so the typed password is handed to the view model here.
+        /// </summary>
+        /// <param name="sender">Sender of the Event.</param>
+        /// <param name="e">RoutedEventArgs object containing event details.</param>
+        private void pbxPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            this.ViewModel().Password = this.pbxPassword.Password;
+        }
+
         #endregion
 
     }
