@@ -261,6 +261,19 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        ///  returns ICommand for Select Category Command
+        /// </summary>
+        public ICommand SelectCategoryCommand
+        {
+            get
+            {
+                if (_selectCategoryCommand == null)
+                    _selectCategoryCommand = new RelayCommand(param => this.ShowCategories());
+                return _selectCategoryCommand;
+            }
+        }
+
         #endregion // ICommand
 
         #endregion // Properties
@@ -340,6 +353,34 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
             OnPropertyChanged("SelectedItem");
             OnPropertyChanged("ItemList");
+        }
+
+        /// <summary>
+        /// shows the category choice and takes the chosen category; no choice means "All"
+        /// </summary>
+        private void ShowCategories()
+        {
+            CategoryChoiceViewModel categoryChoiceViewModel = new CategoryChoiceViewModel(_repositoryManager, CurrentFirm);
+            categoryChoiceViewModel.ParentViewModel = this;
+            categoryChoiceViewModel.IncludeDefault = true;
+            categoryChoiceViewModel.IncludeAll = true;
+            categoryChoiceViewModel.UpdateCategoryList();
+            NavigationActions.ShowCategoryChoiceDialog(categoryChoiceViewModel);
+
+            if (categoryChoiceViewModel.StateChanged)
+            {
+                if (categoryChoiceViewModel.SelectedCategory != null)
+                {
+                    SelectedCategory = categoryChoiceViewModel.SelectedCategory;
+                }
+                else
+                {
+                    Category allCategory = new Category();
+                    allCategory.CategoryName = StringResource.All;
+                    SelectedCategory = allCategory;
+                }
+            }
+            categoryChoiceViewModel.Dispose();
         }
 
         
