@@ -387,10 +387,8 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                                 }
                             }//Bill
 
-                            // Same overwrite as the daily version. The month's NormalIncentive
-                            // comes from the cumulative IncentivableSale and the rate of the last
-                            // staff member processed.
-                            monthWiseIncentive.NormalIncentive = (monthWiseIncentive.IncentivableSale * (staff.IncentiveRate.Rate / 100.00));
+                            // Each staff member's own incentivable sale at that member's rate.
+                            monthWiseIncentive.NormalIncentive += (bills.Sum(b => b.IncentivableSale) * (staff.IncentiveRate.Rate / 100.00));
                         }
                         catch (Exception ex)
                         {
@@ -510,11 +508,8 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                                 }
                             }//Bill
 
-                            // NormalIncentive is overwritten for each staff member, using the
-                            // day's IncentivableSale summed across all staff so far times the
-                            // current staff's rate. Only the last staff member in the loop decides
-                            // the final value.
-                            dayWiseIncentive.NormalIncentive = (dayWiseIncentive.IncentivableSale * (staff.IncentiveRate.Rate / 100.00));
+                            // Each staff member's own incentivable sale at that member's rate.
+                            dayWiseIncentive.NormalIncentive += (bills.Sum(b => b.IncentivableSale) * (staff.IncentiveRate.Rate / 100.00));
                         }
                         catch (Exception ex)
                         {
@@ -868,28 +863,24 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                                         profitLoss.SoldStockQuantity += billItemDetail.Quantity;
 
                                         ////First add the normal incentive for that entire lot. 
-                                        profitLoss.Incentive += (billItemDetail.Amount * (bill.Staff.IncentiveRate.Rate / 100.00));
+                                        double lineIncentive = (billItemDetail.Amount * (bill.Staff.IncentiveRate.Rate / 100.00));
                                         
                                         ////Now check if its a special lot.
                                         if (lot.IsSpecial)
                                         {
                                             if (lot.IsFlatIncentive)
                                             {
-                                                profitLoss.Incentive += lot.FlatIncentiveAmount;
+                                                lineIncentive += lot.FlatIncentiveAmount;
                                             }
                                             else
                                             {
-                                                profitLoss.Incentive += lot.SellingPrice * (lot.GrossIncentiveRate / 100.00);
+                                                lineIncentive += lot.SellingPrice * (lot.GrossIncentiveRate / 100.00);
                                             }
                                         }
+                                        profitLoss.Incentive += lineIncentive;
 
-                                        // The running total profitLoss.Incentive for the whole
-                                        // item is subtracted on every detail line, not just this
-                                        // line's incentive, so earlier lines' incentives are
-                                        // deducted again each time. Example: two lines of 100 each
-                                        // at cost 60 with 5 incentive per line give 100-(60+5)=35,
-                                        // then 100-(60+10)=30, a total of 65.
-                                        profitLoss.ProfitLossAmount += ((billItemDetail.Amount - ((lot.PurchasePrice * billItemDetail.Quantity) + profitLoss.Incentive)));
+                                        // Only this line's own incentive is taken off its profit.
+                                        profitLoss.ProfitLossAmount += ((billItemDetail.Amount - ((lot.PurchasePrice * billItemDetail.Quantity) + lineIncentive)));
                                     }
                                 }//BillItemDetail                                
                             }//Bill

@@ -331,7 +331,8 @@ namespace BelraRix.StoreAssistant.Core.Model
 
         /// <summary>
         /// The incentive rate of this staff member for the current financial year of the firm,
-        /// or null when none is stored for that year.
+        /// or a new rate of 0 when none is stored for that year (as for the firm's default staff
+        /// in its first year), since the reports read its Rate unchecked.
         /// </summary>
         public IncentiveRate IncentiveRate
         {
@@ -343,7 +344,7 @@ namespace BelraRix.StoreAssistant.Core.Model
                     return null;
                 }
 
-                return this.IncentiveRates.Where(i => i.FYInfoId == currentFYInfo.FYInfoId).FirstOrDefault();
+                return this.IncentiveRates.Where(i => i.FYInfoId == currentFYInfo.FYInfoId).FirstOrDefault() ?? new IncentiveRate();
             }
         }
 

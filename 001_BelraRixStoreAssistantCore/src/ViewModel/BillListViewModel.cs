@@ -155,6 +155,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         return ((MonthWiseIncentiveViewModel)this.ParentViewModel).CurrentFirm;
                     case "DayWiseIncentiveViewModel":
                         return ((DayWiseIncentiveViewModel)this.ParentViewModel).CurrentFirm;
+                    case "PurchaseViewModel":
+                        return ((PurchaseViewModel)this.ParentViewModel).CurrentFirm;
                     case "MainWndViewModel":
                         return ((MainWndViewModel)this.ParentViewModel).CurrentFirm;
                     default:
@@ -182,6 +184,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         return ((MonthWiseIncentiveViewModel)this.ParentViewModel).CurrentUser;
                     case "DayWiseIncentiveViewModel":
                         return ((DayWiseIncentiveViewModel)this.ParentViewModel).CurrentUser;
+                    case "PurchaseViewModel":
+                        return ((PurchaseViewModel)this.ParentViewModel).CurrentUser;
                     case "MainWndViewModel":
                         return ((MainWndViewModel)this.ParentViewModel).CurrentUser;
                     default:

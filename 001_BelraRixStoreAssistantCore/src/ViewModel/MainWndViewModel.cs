@@ -66,6 +66,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         private RelayCommand _showStaffWiseIncentiveCommand;
 
+        private RelayCommand _showMonthWiseIncentiveCommand;
+
         private RelayCommand _showPurchasesCommand;
 
         private RelayCommand _showProfitLossCommand;
@@ -273,6 +275,17 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     _showStaffWiseIncentiveCommand =
                         new RelayCommand(param => this.ShowStaffWiseIncentive());
                 return _showStaffWiseIncentiveCommand;
+            }
+        }
+
+        public ICommand ShowMonthWiseIncentivesCommand
+        {
+            get
+            {
+                if (_showMonthWiseIncentiveCommand == null)
+                    _showMonthWiseIncentiveCommand =
+                        new RelayCommand(param => this.ShowMonthWiseIncentive());
+                return _showMonthWiseIncentiveCommand;
             }
         }
 
@@ -946,6 +959,28 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 NavigationActions.ShowMonthWiseSalesDialog(monthWiseSalesViewModel);
             }
             monthWiseSalesViewModel.Dispose();
+        }
+
+        public void ShowMonthWiseIncentive()
+        {
+            if (CurrentUser.HasAdministrativeRights() != true)
+            {
+                MessageBoxInvoker.Instance.ShowError(StringResource.InsufficientPrivilages, StringResource.Close);
+                return;
+            }
+
+            MonthWiseIncentiveViewModel monthWiseIncentiveViewModel = new MonthWiseIncentiveViewModel(_repositoryManager);
+            monthWiseIncentiveViewModel.ParentViewModel = this;
+            MonthWiseIncentiveFilter monthWiseIncentiveFilter = new MonthWiseIncentiveFilter();
+            monthWiseIncentiveFilter.FYInfo = CurrentFirm.CurrentFYInfo;
+
+            monthWiseIncentiveViewModel.SetDefaultFilter(monthWiseIncentiveFilter);
+            monthWiseIncentiveViewModel.ApplyFilter();
+            if (monthWiseIncentiveViewModel.BackgroundWorker.IsCancelled != true)
+            {
+                NavigationActions.ShowMonthWiseIncentiveDialog(monthWiseIncentiveViewModel);
+            }
+            monthWiseIncentiveViewModel.Dispose();
         }
 
 		public void ShowStaffWiseIncentive()

@@ -161,6 +161,10 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         return ((MainWndViewModel)ParentViewModel).CurrentFirm;
                     case "DayWiseSalesViewModel":
                         return ((DayWiseSalesViewModel)ParentViewModel).CurrentFirm;
+                    case "DayWiseIncentiveViewModel":
+                        return ((DayWiseIncentiveViewModel)ParentViewModel).CurrentFirm;
+                    case "MonthWiseIncentiveViewModel":
+                        return ((MonthWiseIncentiveViewModel)ParentViewModel).CurrentFirm;
                     default:
                         throw new ArgumentNullException("CurrentFirm");
                 }
@@ -180,6 +184,10 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         return ((MainWndViewModel)ParentViewModel).CurrentUser;
                     case "DayWiseSalesViewModel":
                         return ((DayWiseSalesViewModel)ParentViewModel).CurrentUser;
+                    case "DayWiseIncentiveViewModel":
+                        return ((DayWiseIncentiveViewModel)ParentViewModel).CurrentUser;
+                    case "MonthWiseIncentiveViewModel":
+                        return ((MonthWiseIncentiveViewModel)ParentViewModel).CurrentUser;
                     default:
                         throw new ArgumentNullException("CurrentUser");
                 }
