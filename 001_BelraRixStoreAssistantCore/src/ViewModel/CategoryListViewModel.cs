@@ -381,9 +381,10 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                                     // The repository fills the three ref values: bill item detail
                                     // ids to repoint, the id of the new category-specific variety
                                     // distribution, and the old distribution detail ids to remove.
-                                    // A distribution id of zero means none was created.
+                                    // A distribution id of zero means none was created. The new
+                                    // rows are made for the default category the item moves to.
                                     _repositoryManager.ItemVarietyDistributionDetailRepository
-                                        .CreateItemVarietyDistributionsToReferNewCategory(lot, currentCategory, ref billItemDetailIds, ref categorySpecificVarietyDistributionId, ref itemVarietyDistributionDetailIds);
+                                        .CreateItemVarietyDistributionsToReferNewCategory(lot, CurrentFirm.DefaultCategory, ref billItemDetailIds, ref categorySpecificVarietyDistributionId, ref itemVarietyDistributionDetailIds);
 
                                     //implementing above information for BillItemDetail
                                     for (int j = 0; j < billItemDetailIds.Count; j++)
@@ -423,8 +424,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         }
 
                         // Child ids come from the category passed in, not from the copy re-read
-                        // from the repository.
-                        IList<Int64> currentCategoryChildrenIds = categoryToDelete.ChildrenCategoryIds;
+                        // from the repository. Only the direct children move; their own children
+                        // stay under them.
+                        IList<Int64> currentCategoryChildrenIds = categoryToDelete.Children.Select(c => c.CategoryId).ToList();
                         for (int i = 0; i < currentCategoryChildrenIds.Count; i++)
                         {
                             Category categoryToUpdate = _repositoryManager.CategoryRepository.GetCategory(currentCategoryChildrenIds[i]);

@@ -22,6 +22,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         private readonly RepositoryManager _repositoryManager;
         private Category _category;
         private RelayCommand _saveCommand;
+        private RelayCommand _showVarietiesCommand;
         private IList<Tax> _taxes = new List<Tax>();
         private string _parentCategoryName = "";
 
@@ -60,6 +61,21 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     _saveCommand = new RelayCommand(param => this.Save());
                 }
                 return _saveCommand;
+            }
+        }
+
+        /// <summary>
+        /// Opens the variety features and values of a stored category.
+        /// </summary>
+        public ICommand ShowVarietiesCommand
+        {
+            get
+            {
+                if (_showVarietiesCommand == null)
+                {
+                    _showVarietiesCommand = new RelayCommand(param => this.ShowVarieties(), param => !this.IsNewCategory);
+                }
+                return _showVarietiesCommand;
             }
         }
 
@@ -275,6 +291,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             OnPropertyChanged("TaxList");
             OnPropertyChanged("SelectedTax");
             OnPropertyChanged("ParentCategoryName");
+        }
+
+        /// <summary>
+        /// The variety list edits the features of this category.
+        /// </summary>
+        public void ShowVarieties()
+        {
+            VarietyListViewModel varietyListViewModel = new VarietyListViewModel(_repositoryManager);
+            varietyListViewModel.ParentViewModel = this;
+            varietyListViewModel.UpdateVarietyList();
+            NavigationActions.ShowVarietyListDialog(varietyListViewModel);
+            varietyListViewModel.Dispose();
         }
 
         /// <summary>

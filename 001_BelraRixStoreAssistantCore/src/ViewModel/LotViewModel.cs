@@ -604,6 +604,13 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 }
             }
 
+            // The lot list heard of the lot before its rows were stored; the stored lot is told
+            // again, so the list counts the rows' stock.
+            if (isSaved)
+            {
+                isSaved = _repositoryManager.LotRepository.UpdateLot(_repositoryManager.LotRepository.GetLot(_lot.LotId));
+            }
+
             if (isSaved)
             {
                 CloseCommand.Execute(null);
@@ -708,7 +715,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 if (row.IsDefault == isDefaultOnly)
                 {
                     _shownItemVarietyDistributionDetails.Add(row);
-                    _varietyDistributions.Add(GlobalUtilities.ItemVarietyDistributionDetailToVarietyDistribution(row, _repositoryManager));
+                    VarietyDistribution varietyDistribution = GlobalUtilities.ItemVarietyDistributionDetailToVarietyDistribution(row, _repositoryManager);
+                    varietyDistribution.QuantityOrdered = row.QuantityOrdered;
+                    _varietyDistributions.Add(varietyDistribution);
                 }
             }
             OnPropertyChanged("VarietyDistributionList");

@@ -273,7 +273,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         }
 
         /// <summary>
-        /// Gives every distribution detail of every lot in the parent category an id for the newly
+        /// Gives every variety row of every lot in the parent category an id for the newly
         /// added feature's default value. The other ids are kept in the category's sorted feature
         /// order. It must run after the default value has been stored, otherwise the Single lookup
         /// finds nothing.
@@ -295,6 +295,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     {
                         ItemVarietyDistributionDetailFilter newFilter = new ItemVarietyDistributionDetailFilter();
                         newFilter.LotId = lot.LotId;
+                        // Only the variety rows are rebuilt; the default row keeps no combination.
+                        newFilter.IsDefault = false;
 
                         List<ItemVarietyDistributionDetail> itemVarietyDistributionDetailList =
                             _repositoryManager.ItemVarietyDistributionDetailRepository.GetItemVarietyDistributionDetails(newFilter).ToList();
@@ -365,7 +367,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         }
 
         /// <summary>
-        /// Removes the deleted feature's value ids from every lot's distribution details in the
+        /// Removes the deleted feature's value ids from every lot's variety rows in the
         /// parent category. The feature's values must still be loaded on deletedVarietyFeature, so
         /// this has to run before the repository delete.
         /// </summary>
@@ -384,6 +386,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     {
                         ItemVarietyDistributionDetailFilter newFilter = new ItemVarietyDistributionDetailFilter();
                         newFilter.LotId = lot.LotId;
+                        // Only the variety rows lose the ids; the default row has none.
+                        newFilter.IsDefault = false;
 
                         List<ItemVarietyDistributionDetail> itemVarietyDistributionDetailList =
                             _repositoryManager.ItemVarietyDistributionDetailRepository.GetItemVarietyDistributionDetails(newFilter).ToList();
