@@ -68,8 +68,8 @@ namespace BelraRix.StoreAssistant.Core
         /// </summary>
         public static readonly DateTime InvalidDate = DateTime.MinValue;
 
-        public const int DefaultStaffCode = 1;
-        public const int DefaultTaxCode = 1;
+        public const int DefaultStaffCode = 0;
+        public const int DefaultTaxCode = 0;
         public const int MaxAllowedBillItems = 100;
         public const int MaxAllowedVarietyFeatures = 5;
         public const int MaxBillsToPrintInOneCommand = 10;

@@ -1171,13 +1171,13 @@ namespace BelraRix.StoreAssistant.Core.Model
 
 
         /// <summary>
-        /// LotDate keeps the current time of day here. The three separate DateTime.Now calls can
-        /// differ by a few ticks.
+        /// LotDate is today's date without a time of day, so that a date range ending today keeps
+        /// the lot. The three separate DateTime.Now calls can differ by a few ticks.
         /// </summary>
         public void SetDefaultValues()
         {
             //Lot Date will always be today's date and will not be asked from user via the UI
-            this.LotDate = DateTime.Now;
+            this.LotDate = DateTime.Now.NullifyTimeComponant();
 
             //set default values
 

@@ -34,7 +34,6 @@ namespace BelraRix.StoreAssistant.Tests.Support
         protected StoreTest()
         {
             Dispatcher = new TestDispatcher();
-            SynchronizationContext.SetSynchronizationContext(Dispatcher);
             Navigation = new TestNavigation(Dispatcher);
             CreateDatabase();
         }
@@ -75,6 +74,10 @@ namespace BelraRix.StoreAssistant.Tests.Support
         /// </summary>
         protected void Start(string userName = "admin", string password = "admin")
         {
+            // The dispatcher becomes the test method's own context here rather than in the
+            // constructor: xunit would wrap a context set there, count the workers' operations in
+            // the wrapper and, once the test ends, wait on a post that nothing runs.
+            SynchronizationContext.SetSynchronizationContext(Dispatcher);
             Navigation.On<LogOnCredentialsViewModel>(vm =>
             {
                 vm.UserName = userName;
