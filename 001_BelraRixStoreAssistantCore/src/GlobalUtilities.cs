@@ -202,7 +202,8 @@ namespace BelraRix.StoreAssistant.Core
         /// </summary>
         public static string GetInstallationPath()
         {
-            return AppDomain.CurrentDomain.BaseDirectory;
+            string path = AppDomain.CurrentDomain.BaseDirectory;
+            return path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
         }
 
         /// <summary>

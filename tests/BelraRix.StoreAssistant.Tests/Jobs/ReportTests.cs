@@ -14,7 +14,7 @@ using Xunit;
 
 namespace BelraRix.StoreAssistant.Tests.Jobs
 {
-    public class ReportTests : StoreTest
+    public partial class ReportTests : StoreTest
     {
         [Fact]
         public void DayWiseSalesSumsEachDaysBillsWithIncentivesAndDiscount()

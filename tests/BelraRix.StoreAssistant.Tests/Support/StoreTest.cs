@@ -26,6 +26,9 @@ namespace BelraRix.StoreAssistant.Tests.Support
 
         static StoreTest()
         {
+            // Each run starts from the default settings: Mono saves string settings empty, so
+            // what an earlier run saved is not read back.
+            Settings.Default.Reset();
             // .NET reads this setting from the test assembly's connectionStrings; under Mono the
             // test host's settings provider reads the host's own config instead, so it is set here.
             Settings.Default["STOREASSISTANTConnectionString"] = ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString;

@@ -28,6 +28,7 @@ namespace BelraRix.StoreAssistant.Tests.Support
             Answers = new Queue<CustomMessageBoxHelper.MessageBoxResult>();
             Shown = new List<string>();
             Reports = new Dictionary<string, StoreAssistantDataSet>();
+            ReportViewModels = new Dictionary<string, WorkspaceViewModel>();
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -42,6 +43,8 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public List<string> Shown { get; private set; }
         /// <summary>The data set of each report shown, by the method that showed it.</summary>
         public Dictionary<string, StoreAssistantDataSet> Reports { get; private set; }
+        /// <summary>The view model of each report shown, by the method that showed it.</summary>
+        public Dictionary<string, WorkspaceViewModel> ReportViewModels { get; private set; }
         public MainWndViewModel MainView { get; private set; }
         /// <summary>The file the file dialog picks.</summary>
         public string PickedFile { get; set; }
@@ -65,9 +68,10 @@ namespace BelraRix.StoreAssistant.Tests.Support
             return null;
         }
 
-        private void Report(StoreAssistantDataSet storeAssistantDataSet, [CallerMemberName] string name = null)
+        private void Report(WorkspaceViewModel dataContext, StoreAssistantDataSet storeAssistantDataSet, [CallerMemberName] string name = null)
         {
             Reports[name] = storeAssistantDataSet;
+            ReportViewModels[name] = dataContext;
         }
 
         public void ShowMainView(WorkspaceViewModel dataContext)
@@ -131,17 +135,17 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public bool? ShowChangePasswordDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowStaffListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowStaffDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowStaffListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowStaffListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowVendorListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowVendorDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowVendorListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowVendorListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowCategoryListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowCategoryDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowCategoryChoiceDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowItemListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowItemDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowItemVarietyDistributionDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowItemListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowItemListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowSearchableObjectInformationDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowVarietyListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowVarietyDistributionInItemDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
@@ -150,29 +154,29 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public bool? ShowLotListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowLotDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowAdvanceLotDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowLotListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
-        public void ShowBillListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowLotListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
+        public void ShowBillListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowBillListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowBillDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowBillItemDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowBillItemDetailsReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet, int currentPageNumber, int totalPages, short copies) { Report(storeAssistantDataSet); }
+        public void ShowBillItemDetailsReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet, int currentPageNumber, int totalPages, short copies) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowBarcodeDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowBarcodePrintDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowBarcodeReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet, short barcodeQuantity) { Report(storeAssistantDataSet); }
+        public void ShowBarcodeReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet, short barcodeQuantity) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowDayWiseSalesDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowMonthWiseSalesDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowDayWiseSalesListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
-        public void ShowMonthWiseSalesListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowDayWiseSalesListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
+        public void ShowMonthWiseSalesListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowStaffWiseIncentiveDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowDayWiseIncentiveDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowMonthWiseIncentiveDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowDayWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
-        public void ShowMonthWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
-        public void ShowStaffWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowDayWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
+        public void ShowMonthWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
+        public void ShowStaffWiseIncentiveListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowPurchasesDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowPurchaseListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowPurchaseListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowProfitLossDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowProfitLossListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowProfitLossListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
         public bool? ShowStockAlertsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowOptionsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowLicenseDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
@@ -181,6 +185,6 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public bool? ShowTaxListDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowTaxDetailsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
         public bool? ShowTaxCalculationsDialog(WorkspaceViewModel dataContext) { return Dialog(dataContext); }
-        public void ShowTaxCalculationListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(storeAssistantDataSet); }
+        public void ShowTaxCalculationListReport(WorkspaceViewModel dataContext, ref StoreAssistantDataSet storeAssistantDataSet) { Report(dataContext, storeAssistantDataSet); }
     }
 }
