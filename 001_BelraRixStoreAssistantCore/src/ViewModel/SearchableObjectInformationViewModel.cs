@@ -196,7 +196,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             {
                 // A blank or whitespace-only code skips the lookup and falls straight through to
                 // the not-found message.
-                if (0 < Id.Trim().Length)
+                if (!Id.IsEmpty())
                 {
                     long itemVarietyDistributionDetailId = 0;
                     try

@@ -251,9 +251,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         {
             if (this.SelectedItem != null)
             {
-                // Removing from _stockAlertList does not change obj, so going forward through obj
-                // is fine here.
-                for (int i = 0; i < obj.Count; i++)
+                // Goes backwards: obj may be the grid's selection, which loses each alert removed
+                // from _stockAlertList, and the entries yet to be visited must not shift.
+                for (int i = obj.Count - 1; i >= 0; i--)
                 {
                     Item item = _repositoryManager.ItemRepository.GetItem(((StockAlert)obj[i]).Item.ItemId);
                     if (item != null)
