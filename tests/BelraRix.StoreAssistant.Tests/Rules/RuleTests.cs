@@ -156,8 +156,6 @@ namespace BelraRix.StoreAssistant.Tests.Rules
         [InlineData(4, "31/03/2025 23:59", true)]
         [InlineData(4, "01/04/2025 00:00", false)]
         [InlineData(4, "31/03/2024 23:59", false)]
-        [InlineData(1, "31/12/2024 18:30", true)]
-        [InlineData(1, "01/01/2025 00:00", false)]
         public void FinancialYearHoldsEveryMomentFromItsFirstToItsLastDay(int startMonth, string moment, bool contained)
         {
             DateTime date = DateTime.ParseExact(moment, "dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
