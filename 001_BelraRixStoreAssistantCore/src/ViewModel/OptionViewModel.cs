@@ -372,6 +372,17 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         private void LoadOptions()
         {
             _option.BillTemplate = Settings.Default.BillTemplate;
+            _option.BillListTemplate = Settings.Default.BillListTemplate;
+            _option.DayWiseIncentiveListTemplate = Settings.Default.DayWiseIncentiveListTemplate;
+            _option.DayWiseSalesListTemplate = Settings.Default.DayWiseSalesListTemplate;
+            _option.ItemListTemplate = Settings.Default.ItemListTemplate;
+            _option.LotListTemplate = Settings.Default.LotListTemplate;
+            _option.MonthWiseIncentiveListTemplate = Settings.Default.MonthWiseIncentiveListTemplate;
+            _option.MonthWiseSalesListTemplate = Settings.Default.MonthWiseSalesListTemplate;
+            _option.PurchaseListTemplate = Settings.Default.PurchaseListTemplate;
+            _option.StaffListTemplate = Settings.Default.StaffListTemplate;
+            _option.StaffWiseIncentiveListTemplate = Settings.Default.StaffWiseIncentiveListTemplate;
+            _option.VendorListTemplate = Settings.Default.VendorListTemplate;
             _option.BillPrinterName = Settings.Default.BillPrinterName;
             _option.BarcodeLabelPrinterName = Settings.Default.BarcodeLabelPrinterName;
             _option.TaxName = Settings.Default.TaxName;
@@ -390,6 +401,17 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         private void SaveOptions()
         {
             Settings.Default.BillTemplate = _option.BillTemplate;
+            Settings.Default.BillListTemplate = _option.BillListTemplate;
+            Settings.Default.DayWiseIncentiveListTemplate = _option.DayWiseIncentiveListTemplate;
+            Settings.Default.DayWiseSalesListTemplate = _option.DayWiseSalesListTemplate;
+            Settings.Default.ItemListTemplate = _option.ItemListTemplate;
+            Settings.Default.LotListTemplate = _option.LotListTemplate;
+            Settings.Default.MonthWiseIncentiveListTemplate = _option.MonthWiseIncentiveListTemplate;
+            Settings.Default.MonthWiseSalesListTemplate = _option.MonthWiseSalesListTemplate;
+            Settings.Default.PurchaseListTemplate = _option.PurchaseListTemplate;
+            Settings.Default.StaffListTemplate = _option.StaffListTemplate;
+            Settings.Default.StaffWiseIncentiveListTemplate = _option.StaffWiseIncentiveListTemplate;
+            Settings.Default.VendorListTemplate = _option.VendorListTemplate;
             Settings.Default.BillPrinterName = _option.BillPrinterName;
             Settings.Default.BarcodeLabelPrinterName = _option.BarcodeLabelPrinterName;
             Settings.Default.TaxName = _option.TaxName;
