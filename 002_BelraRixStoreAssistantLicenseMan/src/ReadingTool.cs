@@ -19,9 +19,9 @@ namespace BelraRix.StoreAssistant.LicenseManager.Reader {
             try {
                 StreamReader sr = new StreamReader(_fileName);
                 string inputData = sr.ReadToEnd();
+                sr.Close();
                 EDEngine ede = new EDEngine();
                 _fileData = ede.DecryptString(inputData);
-                sr.Close();
             }
             catch (Exception e) {
                 Console.WriteLine("The file could not be read:");

@@ -48,17 +48,21 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         }
 
         [Fact]
-        public void LicenceFileThatDoesNotDecryptIsRefused()
+        public void LicenceFilesThatDoNotDecryptAreRefusedOneAfterTheOther()
         {
             Start();
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, "<Id></Id><Key>K</Key>");
-            Navigation.PickedFile = file;
+            foreach (string text in new[] { "<Id></Id><Key>K</Key>", "QUJDREVGRw==" })
+            {
+                string file = Path.GetTempFileName();
+                File.WriteAllText(file, text);
+                Navigation.PickedFile = file;
 
-            Main.InstallLicenseCommand.Execute(null);
+                // The second install copies over the file the first one read.
+                Main.InstallLicenseCommand.Execute(null);
 
-            Assert.Contains(StringResource.InValidLIcenseInstalledText, Navigation.Errors[Navigation.Errors.Count - 1]);
-            Assert.False(Main.IsGenuine());
+                Assert.Contains(StringResource.InValidLIcenseInstalledText, Navigation.Errors[Navigation.Errors.Count - 1]);
+                Assert.False(Main.IsGenuine());
+            }
             File.Delete(GlobalUtilities.GetInstallationPath() + GlobalUtilities.LicenseFileName + "." + GlobalUtilities.LicenseFileExtension);
         }
     }
