@@ -27,8 +27,6 @@ namespace BelraRix.StoreAssistant.Core
         #endregion
 
         #region Fields
-        private RepositoryManager _repositoryManager;
-        private MainWndViewModel _mainWndViewModel;
         private bool _isStartedByApplication;
         #endregion
 
@@ -79,19 +77,19 @@ namespace BelraRix.StoreAssistant.Core
             ReadInstallationDate(ref installationDate);
 
             // Only the user store is needed to log on; the others are made for the logged-on user.
-            _repositoryManager = new RepositoryManager();
-            _repositoryManager.CreateRepositories(false);
-            _mainWndViewModel = new MainWndViewModel(ref _repositoryManager);
+            RepositoryManager repositoryManager = new RepositoryManager();
+            repositoryManager.CreateRepositories(false);
+            MainWndViewModel mainWndViewModel = new MainWndViewModel(ref repositoryManager);
 
-            if (_mainWndViewModel.LogOn() != true)
+            if (mainWndViewModel.LogOn() != true)
             {
                 PerformShutdown();
                 return;
             }
-            _repositoryManager.CreateRepositories(true);
+            repositoryManager.CreateRepositories(true);
 
-            NavigationActions.ShowMainView(_mainWndViewModel);
-            _mainWndViewModel.LoadDefaultFirm();
+            NavigationActions.ShowMainView(mainWndViewModel);
+            mainWndViewModel.LoadDefaultFirm();
         }
 
         /// <summary>

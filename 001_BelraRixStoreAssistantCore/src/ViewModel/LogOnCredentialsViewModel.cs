@@ -50,12 +50,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         /// <summary>
         /// Gets whether the last log-on succeeded.
         /// </summary>
-        public bool ValidLogOn { get; private set; }
+        public bool ValidLogOn
+        {
+            get { return this.LoggedUser != null; }
+        }
 
         /// <summary>
         /// Gets the user who logged on; null until a log-on succeeds.
         /// </summary>
-        public User LoggedUser { get; private set; }
+        public User LoggedUser
+        {
+            get { return _logOnCredentials.LoggedUser; }
+        }
 
         /// <summary>
         /// Gets or sets the user name.
@@ -119,8 +125,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             List<string> errors = new List<string>();
             if (_logOnCredentials.IsValid(ref errors))
             {
-                this.LoggedUser = _logOnCredentials.LoggedUser;
-                this.ValidLogOn = true;
                 base.CloseCommand.Execute(null);
             }
             else
