@@ -6,7 +6,6 @@ using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using System.Windows.Controls;
 
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.Core.BLL;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.BLL;
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.ViewModel;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using System.Windows.Controls;
 using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 
 namespace BelraRix.StoreAssistant.UI.View

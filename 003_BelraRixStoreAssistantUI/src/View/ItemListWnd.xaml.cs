@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using BelraRix.StoreAssistant.Core.ViewModel;
-using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

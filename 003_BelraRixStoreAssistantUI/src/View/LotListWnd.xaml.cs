@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using BelraRix.StoreAssistant.Core.BLL;
 using System.Windows.Input;
-using System.Windows.Controls;
 
 namespace BelraRix.StoreAssistant.UI.View
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.UI.Control;
-using System.Windows.Controls;
 
 
 namespace BelraRix.StoreAssistant.UI.View

@@ -26,9 +26,13 @@ namespace BelraRix.StoreAssistant.Tests.Support
 
         static StoreTest()
         {
-            // Each run starts from the default settings: Mono saves string settings empty, so
-            // what an earlier run saved is not read back.
-            Settings.Default.Reset();
+            // Each run starts from the declared defaults, held in memory: Mono writes every string
+            // setting that was never set empty in its per-user file (on Reset and Save alike), and
+            // a setting first read after that would read the empty value.
+            foreach (SettingsProperty property in Settings.Default.Properties)
+            {
+                Settings.Default[property.Name] = new SettingsPropertyValue(property).PropertyValue;
+            }
             // .NET reads this setting from the test assembly's connectionStrings; under Mono the
             // test host's settings provider reads the host's own config instead, so it is set here.
             Settings.Default["STOREASSISTANTConnectionString"] = ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString;
