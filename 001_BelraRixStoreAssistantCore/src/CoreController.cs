@@ -9,8 +9,8 @@ using BelraRix.StoreAssistant.Core.ViewModel;
 namespace BelraRix.StoreAssistant.Core
 {
     /// <summary>
-    /// Starts and ends the program: creates the repositories and the main view model, logs the
-    /// user on, shows the main view and loads the default firm (which runs the licence check).
+    /// Starts and ends the program: creates the repositories and the main view model, shows the
+    /// main view, logs the user on and loads the default firm (which runs the licence check).
     /// </summary>
     public class CoreController
     {
@@ -56,8 +56,8 @@ namespace BelraRix.StoreAssistant.Core
         public void PerformStartup()
         {
             _isStartedByApplication = true;
-            // The log-on dialog closes before the main window opens, so the application ends only
-            // when it is told to.
+            // The program ends through PerformShutdown alone: when the log-on fails, on Exit and
+            // when the main window closes.
             Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
             PerformStartup(Application.Current as INavigationActions);
         }
@@ -81,14 +81,15 @@ namespace BelraRix.StoreAssistant.Core
             repositoryManager.CreateRepositories(false);
             MainWndViewModel mainWndViewModel = new MainWndViewModel(ref repositoryManager);
 
+            // The main window is shown first, so that it owns the log-on dialog and every dialog
+            // after it.
+            NavigationActions.ShowMainView(mainWndViewModel);
             if (mainWndViewModel.LogOn() != true)
             {
                 PerformShutdown();
                 return;
             }
             repositoryManager.CreateRepositories(true);
-
-            NavigationActions.ShowMainView(mainWndViewModel);
             mainWndViewModel.LoadDefaultFirm();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Linq;
 
 using BelraRix.StoreAssistant.Core;
@@ -81,7 +82,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
 
             Restart();
             Start("admin", "admin");
-            Assert.Null(Main);
+            Assert.Null(Main.CurrentUser);
 
             Restart();
             Start("admin", "secret7");
@@ -125,6 +126,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         public void DemoWarningCountsTheDaysLeftAndAnExpiredTrialOffersNoWayOn(int daysInUse)
         {
             DateTime installationDate = Settings.Default.InstallationDate;
+            bool ended = false;
+            SettingsSavingEventHandler onSaving = (sender, e) => ended = true;
             try
             {
                 Start();
@@ -141,16 +144,20 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                         vm.ContinueEvaluationCommand.Execute(null);
                     }
                 });
+                Settings.Default.SettingsSaving += onSaving;
                 Start();
 
                 int daysLeft = Math.Max(0, GlobalUtilities.MaxEvaluationPeriode - daysInUse);
                 Assert.Contains(" " + daysLeft + " ", warning);
                 Assert.Equal(daysLeft > 0, canContinue);
-                // The program ends after the warning: nothing else is shown.
+                // An expired trial ends the program after the warning (PerformShutdown saves the
+                // settings); with days left it goes on.
                 Assert.Equal("ShowDemoWarningDialog", Navigation.Shown.Last());
+                Assert.Equal(daysLeft == 0, ended);
             }
             finally
             {
+                Settings.Default.SettingsSaving -= onSaving;
                 Settings.Default.InstallationDate = installationDate;
                 Settings.Default.Save();
             }

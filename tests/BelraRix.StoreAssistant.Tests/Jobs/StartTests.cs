@@ -1,4 +1,6 @@
+using System.Configuration;
 using System.IO;
+using System.Linq;
 
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.Properties;
@@ -15,6 +17,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         {
             Start();
 
+            // The main view is shown first, so that it owns the log-on dialog.
+            Assert.Equal(new[] { "ShowMainView", "ShowLogInDialog", "ShowFirmListDialog" }, Navigation.Shown.Take(3));
             Assert.Equal(new[] { StringResource.Error_Firm_NoDefaultFirm }, Navigation.Errors);
             Assert.Equal("admin", Main.CurrentUser.UserName);
             Assert.Equal("Corner Store", Main.CurrentFirm.FirmName);
@@ -40,11 +44,22 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         [InlineData("", "admin")]
         public void WrongOrEmptyCredentialsAreRefusedAndTheProgramEnds(string userName, string password)
         {
-            Start(userName, password);
+            bool ended = false;
+            SettingsSavingEventHandler onSaving = (sender, e) => ended = true;
+            Settings.Default.SettingsSaving += onSaving;
+            try
+            {
+                Start(userName, password);
+            }
+            finally
+            {
+                Settings.Default.SettingsSaving -= onSaving;
+            }
 
-            Assert.Null(Main);
+            Assert.Null(Main.CurrentUser);
             Assert.Single(Navigation.Errors);
-            Assert.DoesNotContain("ShowFirmListDialog", Navigation.Shown);
+            Assert.Equal(new[] { "ShowMainView", "ShowLogInDialog" }, Navigation.Shown);
+            Assert.True(ended);
         }
 
         [Fact]

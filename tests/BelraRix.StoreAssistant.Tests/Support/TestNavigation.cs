@@ -39,7 +39,7 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public List<string> Confirmations { get; private set; }
         /// <summary>Answers to confirmations, in turn; Yes when none is queued.</summary>
         public Queue<CustomMessageBoxHelper.MessageBoxResult> Answers { get; private set; }
-        /// <summary>The names of the dialogs shown, in order.</summary>
+        /// <summary>The names of the main view and the dialogs shown, in order.</summary>
         public List<string> Shown { get; private set; }
         /// <summary>The data set of each report shown, by the method that showed it.</summary>
         public Dictionary<string, StoreAssistantDataSet> Reports { get; private set; }
@@ -76,6 +76,7 @@ namespace BelraRix.StoreAssistant.Tests.Support
 
         public void ShowMainView(WorkspaceViewModel dataContext)
         {
+            Shown.Add("ShowMainView");
             MainView = (MainWndViewModel)dataContext;
         }
 
