@@ -27,16 +27,37 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
 
         #region Methods
         /// <summary>
-        /// The configured connection to the database, made to log on with the Windows account of
-        /// the user (integrated security, no user name or password).
+        /// The configured connection to the database, on the server chosen at the advance log-on
+        /// when there is one, made to log on with the Windows account of the user (integrated
+        /// security, no user name or password).
         /// </summary>
         public string GetConnectionStringForWindowsAuthentication()
         {
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(Settings.Default.STOREASSISTANTConnectionString);
+            if (!String.IsNullOrEmpty(Settings.Default.Server))
+            {
+                builder.DataSource = Settings.Default.Server;
+            }
             builder.Remove("User ID");
             builder.Remove("Password");
             builder.IntegratedSecurity = true;
             return builder.ConnectionString;
+        }
+
+        /// <summary>
+        /// The server that the program connects to.
+        /// </summary>
+        public string GetServer()
+        {
+            return new SqlConnectionStringBuilder(GetConnectionStringForWindowsAuthentication()).DataSource;
+        }
+
+        /// <summary>
+        /// The server of the configured connection string.
+        /// </summary>
+        public string GetConfiguredServer()
+        {
+            return new SqlConnectionStringBuilder(Settings.Default.STOREASSISTANTConnectionString).DataSource;
         }
         #endregion
     }

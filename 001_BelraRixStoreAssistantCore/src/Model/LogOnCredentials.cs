@@ -41,6 +41,20 @@ namespace BelraRix.StoreAssistant.Core.Model
 
         #endregion
 
+        #region Methods
+
+        /// <summary>
+        /// Makes the given server the one that the program connects to, kept in the settings for
+        /// later starts, and makes the user store anew for it.
+        /// </summary>
+        public void UseServer(String server)
+        {
+            Settings.Default.Server = server;
+            this._repositoryManager.CreateRepositories(false);
+        }
+
+        #endregion
+
         #region Validation
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 
 using BelraRix.StoreAssistant.Core.Command;
+using BelraRix.StoreAssistant.Core.DataAccess;
 using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
 
@@ -11,8 +12,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
     #region LogOnCredentialsViewModel
 
     /// <summary>
-    /// View model for the log-on window. The log-on command checks the typed user name and
-    /// password; a right pair keeps the user and closes the window, a wrong one shows why.
+    /// View model for the log-on window and the advance log-on window that it opens. The log-on
+    /// command checks the typed user name and password; a right pair keeps the user and closes the
+    /// windows, a wrong one shows why. The advance log-on does the same on the server given there.
     /// Closing the window any other way leaves ValidLogOn false.
     /// </summary>
     public class LogOnCredentialsViewModel : WorkspaceViewModel
@@ -23,6 +25,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         /// Contains the log-on command.
         /// </summary>
         private RelayCommand _logOnCommand;
+
+        /// <summary>
+        /// Contains the commands of the advance log-on.
+        /// </summary>
+        private RelayCommand _showAdvanceLogInCommand;
+        private RelayCommand _advanceLogOnCommand;
+        private RelayCommand _resetServerCommand;
+
+        /// <summary>
+        /// Contains the server typed in the advance log-on window.
+        /// </summary>
+        private string _server;
 
         /// <summary>
         /// Contains the credentials typed in the window.
@@ -41,6 +55,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             if (logOnCredentials == null)
                 throw new ArgumentNullException("logOnCredentials");
             _logOnCredentials = logOnCredentials;
+            _server = ConnectionManager.Instance.GetServer();
         }
 
         #endregion //Constructors
@@ -100,6 +115,63 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         }
 
         /// <summary>
+        /// Gets or sets the database server of the advance log-on.
+        /// </summary>
+        public string Server
+        {
+            get
+            {
+                return _server;
+            }
+            set
+            {
+                if (value == _server)
+                    return;
+                _server = value;
+                OnPropertyChanged("Server");
+            }
+        }
+
+        /// <summary>
+        /// Gets a command to open the advance log-on window.
+        /// </summary>
+        public ICommand ShowAdvanceLogInCommand
+        {
+            get
+            {
+                if (_showAdvanceLogInCommand == null)
+                    _showAdvanceLogInCommand = new RelayCommand((param) => NavigationActions.ShowAdvanceLogInDialog(this));
+                return _showAdvanceLogInCommand;
+            }
+        }
+
+        /// <summary>
+        /// Gets a command to log on to the typed server with the typed user name and password.
+        /// </summary>
+        public ICommand AdvanceLogOnCommand
+        {
+            get
+            {
+                if (_advanceLogOnCommand == null)
+                    _advanceLogOnCommand = new RelayCommand((param) => this.AdvanceLogOn());
+                return _advanceLogOnCommand;
+            }
+        }
+
+        /// <summary>
+        /// Gets a command to put back the server of the configured connection.
+        /// </summary>
+        public ICommand ResetServerCommand
+        {
+            get
+            {
+                if (_resetServerCommand == null)
+                    _resetServerCommand = new RelayCommand((param) => this.Server = ConnectionManager.Instance.GetConfiguredServer());
+                return _resetServerCommand;
+            }
+        }
+
+        /// <summary>
         /// Gets a command to log on with the typed user name and password.
         /// </summary>
         public ICommand LogOnCommand
@@ -131,6 +203,15 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             {
                 MessageBoxInvoker.Instance.ShowError(GlobalUtilities.CreateSingleString(errors), StringResource.Close);
             }
+        }
+
+        /// <summary>
+        /// Connects to the typed server, then logs on as the log-on window does.
+        /// </summary>
+        private void AdvanceLogOn()
+        {
+            _logOnCredentials.UseServer(this.Server);
+            this.LogOn();
         }
 
         #endregion //Non - Public Members

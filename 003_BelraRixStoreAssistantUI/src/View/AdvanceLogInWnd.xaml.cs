@@ -50,6 +50,14 @@ namespace BelraRix.StoreAssistant.UI.View
       {
 
       }
+
+        /// <summary>
+        /// A PasswordBox can not be bound, so the typed password is handed to the view model here.
+        /// </summary>
+        private void pbxPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            this.ViewModel().Password = this.pbxPassword.Password;
+        }
         #endregion
 
         #region Functions

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 
 using BelraRix.StoreAssistant.Core;
+using BelraRix.StoreAssistant.Core.DataAccess;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.Tests.Support;
@@ -60,6 +61,48 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Assert.Single(Navigation.Errors);
             Assert.Equal(new[] { "ShowMainView", "ShowLogInDialog" }, Navigation.Shown);
             Assert.True(ended);
+        }
+
+        [Fact]
+        public void AdvanceLogOnConnectsToTheServerGivenRefusingAWrongPassword()
+        {
+            Start();
+            // The tests' database under another name: its full path.
+            string server = Path.GetFullPath(ConnectionManager.Instance.GetConfiguredServer());
+            string typedServer = null;
+            Restart();
+            Navigation.On<LogOnCredentialsViewModel>(vm =>
+            {
+                if (Navigation.Shown.Last() == "ShowLogInDialog")
+                {
+                    vm.UserName = "admin";
+                    vm.ShowAdvanceLogInCommand.Execute(null);
+                    return;
+                }
+                vm.Server = "elsewhere";
+                vm.ResetServerCommand.Execute(null);
+                typedServer = vm.Server;
+                vm.Server = server;
+                vm.Password = "wrong";
+                vm.AdvanceLogOnCommand.Execute(null);
+                vm.Password = "admin";
+                vm.AdvanceLogOnCommand.Execute(null);
+            });
+            try
+            {
+                CoreController.Instance.PerformStartup(Navigation);
+
+                Assert.Equal(ConnectionManager.Instance.GetConfiguredServer(), typedServer);
+                Assert.Equal(new[] { StringResource.Error_LogOnCredentials_Invalid }, Navigation.Errors);
+                Assert.Equal("admin", Main.CurrentUser.UserName);
+                Assert.Equal("Corner Store", Main.CurrentFirm.FirmName);
+                Assert.Equal(server, Settings.Default.Server);
+                Assert.Equal(server, ConnectionManager.Instance.GetServer());
+            }
+            finally
+            {
+                Settings.Default.Server = "";
+            }
         }
 
         [Fact]
