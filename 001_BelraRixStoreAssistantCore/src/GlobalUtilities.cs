@@ -207,6 +207,14 @@ namespace BelraRix.StoreAssistant.Core
         }
 
         /// <summary>
+        /// The user guide, shipped in the program's folder.
+        /// </summary>
+        public static string GetUserGuidePath()
+        {
+            return GetInstallationPath() + "StoreAssistantHelp.xps";
+        }
+
+        /// <summary>
         /// The folder for temporary barcode images, ending with a separator.
         /// </summary>
         public static string GetTemporaryBarcodeFolder()

@@ -1216,8 +1216,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public void ShowUserGuide()
         {
-            string helpFilePath = GlobalUtilities.GetInstallationPath();
-            helpFilePath = helpFilePath + "StoreAssistantHelp.xps";
+            string helpFilePath = GlobalUtilities.GetUserGuidePath();
 
             try
             {

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.IO.Packaging;
+using System.Linq;
 
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.Properties;
@@ -64,6 +67,19 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 Assert.False(Main.IsGenuine());
             }
             File.Delete(GlobalUtilities.GetInstallationPath() + GlobalUtilities.LicenseFileName + "." + GlobalUtilities.LicenseFileExtension);
+        }
+
+        [Fact]
+        public void UserGuideIsInTheProgramsFolderAsAnXpsDocument()
+        {
+            // Help > User Guide hands this file to the system's viewer of XPS documents.
+            using (Package package = Package.Open(GlobalUtilities.GetUserGuidePath(), FileMode.Open, FileAccess.Read))
+            {
+                PackageRelationship start = package.GetRelationshipsByType("http://schemas.microsoft.com/xps/2005/06/fixedrepresentation").Single();
+                PackagePart sequence = package.GetPart(PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), start.TargetUri));
+
+                Assert.Equal("application/vnd.ms-package.xps-fixeddocumentsequence+xml", sequence.ContentType);
+            }
         }
     }
 }
