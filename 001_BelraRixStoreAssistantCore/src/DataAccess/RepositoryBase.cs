@@ -715,13 +715,16 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                     lotFilter.FYInfo = purchaseFilter.FYInfo;
                     lotFilter.FromLotDate = purchaseFilter.FromPurchaseDate;
                     lotFilter.ToLotDate = purchaseFilter.ToPurchaseDate;
+                    lotFilter.VendorIds = purchaseFilter.VendorIds;
 
                     try
                     {
-                        // Only Predicates[0] of the lot filter is applied. Any failure in summing
+                        // Only the lots of the chosen vendors are summed. Any failure in summing
                         // leaves the purchase with zero quantity and amount, and it is still added
                         // to the list.
                         var total = context.Lots.Where(lotFilter.Predicates[0]).Select(v => (v));
+                        if (lotFilter.VendorPredicate != null)
+                            total = total.Where(lotFilter.VendorPredicate);
 
                         foreach (Lot srcLot in total)
                         {

@@ -15,6 +15,15 @@ namespace BelraRix.StoreAssistant.Core.Helper
         public ObservableCollection<VarietyValue> VarietyValueList { get; set; }
 
         /// <summary>
+        /// The variety's value of the feature, as the variety grids show it under that feature:
+        /// VarietyValueList is in value-id order, not in the order of the features.
+        /// </summary>
+        public VarietyValue this[long varietyFeatureId]
+        {
+            get { return this.VarietyValueList.FirstOrDefault(v => v.VarietyFeatureId == varietyFeatureId); }
+        }
+
+        /// <summary>
         /// The quantity ordered of the variety, as shown in the lot details grid.
         /// </summary>
         public double QuantityOrdered { get; set; }

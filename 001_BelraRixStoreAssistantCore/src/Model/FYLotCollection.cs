@@ -109,7 +109,7 @@ namespace BelraRix.StoreAssistant.Core.Model
         {
             return _fYInfo.ToString();
         }
-        public virtual string LotDateText
+        public override string LotDateText
         {
             get
             {

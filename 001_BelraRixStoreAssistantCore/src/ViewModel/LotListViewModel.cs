@@ -190,7 +190,11 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         {
             get
             {
-                // The parent must be an ItemViewModel; under any other parent this cast throws.
+                // Under the purchase list, the item is that of the purchase the list was opened for.
+                if (ParentViewModel is PurchaseViewModel)
+                {
+                    return ((PurchaseViewModel)ParentViewModel).SelectedItem.Item;
+                }
                 return ((ItemViewModel)ParentViewModel).CurrentItem;
             }
         }
@@ -278,8 +282,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         {
             // Rounds to two decimals to hide floating-point noise, e.g. 0.1 + 0.2 gives
             // 0.30000000000000004 and is shown as 0.3. The sums include the earlier-year summary
-            // entries.
-            TotalQuantityOrdered = Math.Round(_lots.Sum(b => b.QuantityOrdered), 2);
+            // entries, whose quantities are their year's sums, as the grid shows them.
+            TotalQuantityOrdered = Math.Round(_lots.Sum(b => b.QuantityOrderedTemp), 2);
             TotalQuantitySold = Math.Round(_lots.Sum(b => b.QuantitySold), 2);
             TotalQuantityInStock = Math.Round(_lots.Sum(b => b.QuantityInStock), 2);
 
@@ -310,9 +314,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             LotViewModel newLotViewModel = new LotViewModel(ref newLot, _repositoryManager);
             newLotViewModel.ParentViewModel = this;
             newLotViewModel.SetDefaultValues();
-            // Takes the item id from the parent ItemViewModel, so a new lot can only be created
-            // under an item view.
-            newLot.ItemId = ((ItemViewModel)ParentViewModel).CurrentItem.ItemId;
+            newLot.ItemId = CurrentItem.ItemId;
 
             NavigationActions.ShowLotDetailsDialog(newLotViewModel);
             // The view model is disposed as soon as the dialog call returns.
@@ -606,17 +608,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         public void Print()
         {
             var dataSet = new StoreAssistantDataSet();
-            // Prints the list as currently shown, including the earlier-year summary entries.
+            // Prints the list as currently shown, including the earlier-year summary entries with
+            // their year's sums and averages.
             foreach (Lot lot in LotList)
             {
                 // Column names must match the Lots table of StoreAssistantDataSet, otherwise the
                 // indexer throws.
                 DataRow row2 = dataSet.Tables["Lots"].NewRow();
                 row2["Date"] = lot.LotDateText;
-                row2["PurchasePrice"] = lot.PurchasePrice;
-                row2["SellingPrice"] = lot.SellingPrice;
+                row2["PurchasePrice"] = lot.PurchasePriceTemp;
+                row2["SellingPrice"] = lot.SellingPriceTemp;
                 row2["Vendor"] = lot.VendorName;
-                row2["QuantityOrdered"] = lot.QuantityOrdered;
+                row2["QuantityOrdered"] = lot.QuantityOrderedTemp;
                 row2["QuantityInStock"] = lot.QuantityInStock;
                 row2["QuantitySold"] = lot.QuantitySold;
 

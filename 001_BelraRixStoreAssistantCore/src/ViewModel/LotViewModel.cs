@@ -448,7 +448,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         /// <summary>
         /// The rows shown in the grid: the default row when it is the lot's only row, otherwise
-        /// the variety rows. Each one's variety values follow GetVarietyFeatureList's order.
+        /// the variety rows. Each one's variety values are in value-id order; the grid takes each
+        /// feature's value by the feature's id.
         /// </summary>
         public ObservableCollection<VarietyDistribution> VarietyDistributionList
         {

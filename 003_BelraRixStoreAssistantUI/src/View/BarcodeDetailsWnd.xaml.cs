@@ -51,9 +51,9 @@ namespace BelraRix.StoreAssistant.UI.View
         }
 
         /// <summary>
-        /// Rebuilds every column from the item's variety features: column i shows
-        /// VarietyDistribution.VarietyValueList[i] of each barcode, and the last column the number of
-        /// labels to print. With no view model (the DataContext cleared) the grid is left empty.
+        /// Rebuilds every column from the item's variety features: each feature's column shows the
+        /// barcode's value of that feature, and the last column the number of labels to print.
+        /// With no view model (the DataContext cleared) the grid is left empty.
         /// </summary>
         private void UpdateColumnStructure()
         {
@@ -72,7 +72,7 @@ namespace BelraRix.StoreAssistant.UI.View
                     var column = new DataGridTextColumn();
                     column.Header = varityFeatureList[i].VarietyFeatureName;
                     column.IsReadOnly = true;
-                    column.Binding = new System.Windows.Data.Binding("VarietyDistribution.VarietyValueList[" + i + "].VarietyValueName");
+                    column.Binding = new System.Windows.Data.Binding("VarietyDistribution[" + varityFeatureList[i].VarietyFeatureId + "].VarietyValueName");
                     barcodeDetailsDataGrid.Columns.Add(column);
                 }
 

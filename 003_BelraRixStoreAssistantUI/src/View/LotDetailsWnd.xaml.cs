@@ -154,8 +154,8 @@ namespace BelraRix.StoreAssistant.UI.View
         }
 
         /// <summary>
-        /// Rebuilds every column from the item's variety features: column i shows
-        /// VarietyValueList[i] of each variety row. With no view model (the DataContext cleared)
+        /// Rebuilds every column from the item's variety features: each feature's column shows
+        /// the variety row's value of that feature. With no view model (the DataContext cleared)
         /// the grid is left empty.
         /// </summary>
         private void UpdateColumnStructure()
@@ -175,7 +175,7 @@ namespace BelraRix.StoreAssistant.UI.View
                     var column = new DataGridTextColumn();
                     column.Header = varityFeatureList[i].VarietyFeatureName;
                     column.IsReadOnly = true;
-                    column.Binding = new System.Windows.Data.Binding("VarietyValueList[" + i + "].VarietyValueName");
+                    column.Binding = new System.Windows.Data.Binding("[" + varityFeatureList[i].VarietyFeatureId + "].VarietyValueName");
                     varietyDistributionDataGrid.Columns.Add(column);
                 }
             }

@@ -338,6 +338,116 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         }
 
         [Fact]
+        public void PurchasesOfOneVendorSumItsLotsOnlyAndTheirLotListTakesNewLotsAndShowsBarcodes()
+        {
+            StartStore();
+            AddVendor("Sharma Textiles");
+            AddVendor("Patel Traders");
+            AddItem("Linen Kurta", "LK");
+            AddLot("Linen Kurta", "10", "300", "450", vendorName: "Sharma Textiles");
+            AddLot("Linen Kurta", "4", "320", "480", vendorName: "Patel Traders");
+            LotListViewModel lots = null;
+            BarcodeListViewModel barcodes = null;
+            Navigation.On<BarcodeListViewModel>(vm => barcodes = vm);
+            Navigation.On<LotViewModel>(vm => { FillLot(vm, "2", "300", "450"); vm.SaveCommand.Execute(null); });
+            Navigation.On<LotListViewModel>(vm =>
+            {
+                lots = vm;
+                vm.NewLotCommand.Execute(null);
+                vm.SelectedItem = vm.LotList[0];
+                vm.BarcodeCommand.Execute(new List<Lot> { vm.LotList[0] });
+            });
+            List<string> rows = new List<string>();
+            Navigation.On<PurchaseViewModel>(vm =>
+            {
+                foreach (string vendor in new[] { "Patel Traders", "Sharma Textiles" })
+                {
+                    vm.PurchaseFilterViewModel.SelectedVendor = vm.PurchaseFilterViewModel.VendorList.Single(v => v.VendorName == vendor);
+                    vm.PurchaseFilterViewModel.CreateCommand.Execute(null);
+                    rows.AddRange(Rows(vm));
+                }
+                vm.SelectedItem = vm.PurchaseList.Single();
+                vm.ShowLotsCommand.Execute(new List<Purchase> { vm.SelectedItem });
+            });
+
+            Main.ShowPurchasesCommand.Execute(null);
+
+            Assert.Equal(new[] { "Linen Kurta|4|1280", "Linen Kurta|10|3000" }, rows);
+            Assert.Empty(Navigation.Errors);
+            Assert.Equal(new[] { 10.0, 2.0 }, lots.LotList.Select(l => l.QuantityOrdered));
+            Assert.Equal(12, lots.TotalQuantityOrdered);
+            Assert.Single(barcodes.BarcodeList);
+        }
+
+        [Fact]
+        public void LotListSumsAnEarlierFinancialYearInOneRowCountedInItsTotalsAndReportFromTheItemAndThePurchases()
+        {
+            StartStore();
+            AddItem("Jeans", "J1");
+            AddLot("Jeans", "8", "400", "700");
+            string earlierYear = Main.CurrentFirm.CurrentFYInfo.ToString();
+            AddAndLoadNextYear();
+            DateTime day = Main.CurrentFirm.CurrentFYInfo.DateInUse;
+            AddLot("Jeans", "12", "450", "799", day);
+            LotListViewModel lots = null;
+            Navigation.On<LotListViewModel>(vm => { lots = vm; vm.PrintCommand.Execute(null); });
+            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
+            EditItem("Jeans");
+
+            Assert.Equal(new double[] { 20, 0, 20 }, new[] { lots.TotalQuantityOrdered, lots.TotalQuantitySold, lots.TotalQuantityInStock });
+            DataTable rows = Navigation.Reports["ShowLotListReport"].Tables["Lots"];
+            Assert.Equal(new[] { earlierYear + "|400|700|8|0|8", day.ToString("dd/MM/yyyy") + "|450|799|12|0|12" },
+                rows.Rows.Cast<DataRow>().Select(r => r["Date"] + "|" + r["PurchasePrice"] + "|" + r["SellingPrice"] + "|" + r["QuantityOrdered"] + "|" + r["QuantitySold"] + "|" + r["QuantityInStock"]));
+
+            lots = null;
+            Navigation.On<LotListViewModel>(vm => lots = vm);
+            Navigation.On<PurchaseViewModel>(vm =>
+            {
+                vm.SelectedItem = vm.PurchaseList.Single();
+                vm.ShowLotsCommand.Execute(new List<Purchase> { vm.SelectedItem });
+            });
+            Main.ShowPurchasesCommand.Execute(null);
+
+            Assert.Equal(new[] { earlierYear, day.ToString("dd/MM/yyyy") }, lots.LotList.Select(l => l.LotDateText));
+            Assert.Equal(20, lots.TotalQuantityOrdered);
+            Assert.Empty(Navigation.Errors);
+        }
+
+        [Fact]
+        public void VarietiesOfALotAndOfItsBarcodesGiveEachFeatureItsOwnValue()
+        {
+            StartStore();
+            AddCategory("Footwear");
+            AddVarieties("Footwear", "Size", "7", "8");
+            AddVarieties("Footwear", "Colour", "Black", "Brown");
+            AddItem("Running Shoe", "RS", "Footwear");
+            Navigation.On<LotViewModel>(vm =>
+            {
+                FillLot(vm, "6", "900", "1500");
+                SetVariety(vm, vm.VarietyDistributionList[0], "7,Black", "2");
+                NewVariety(vm, "8,Brown", "4");
+                vm.SaveCommand.Execute(null);
+            });
+            Navigation.On<LotListViewModel>(vm => vm.NewLotCommand.Execute(null));
+            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
+            EditItem("Running Shoe");
+            List<string> rows = new List<string>();
+            Navigation.On<BarcodeListViewModel>(vm => rows.AddRange(vm.BarcodeList.Select(b => Variety(vm.GetVarietyFeatureList(), b.VarietyDistribution))));
+            Navigation.On<LotViewModel>(vm => rows.AddRange(vm.VarietyDistributionList.Select(d => Variety(vm.GetVarietyFeatureList(), d))));
+            Navigation.On<LotListViewModel>(vm =>
+            {
+                vm.SelectedItem = vm.LotList[0];
+                vm.EditLotCommand.Execute(new List<Lot> { vm.LotList[0] });
+                vm.BarcodeCommand.Execute(new List<Lot> { vm.LotList[0] });
+            });
+            EditItem("Running Shoe");
+
+            Assert.Empty(Navigation.Errors);
+            Assert.Equal(new[] { "Colour = Black, Size = 7", "Colour = Brown, Size = 8" }, rows.Distinct().OrderBy(t => t));
+            Assert.Equal(4, rows.Count);
+        }
+
+        [Fact]
         public void BarcodesOfALotAreEncodedAsCode39()
         {
             StartStore();
@@ -433,6 +543,14 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             return nodes.Select(n => n.Category.CategoryName).OrderBy(n => n).ToList();
         }
 
+        /// <summary>
+        /// A variety as the variety grids show it: each feature's column with its value.
+        /// </summary>
+        private static string Variety(List<VarietyFeature> features, VarietyDistribution variety)
+        {
+            return string.Join(", ", features.Select(f => f.VarietyFeatureName + " = " + variety[f.VarietyFeatureId].VarietyValueName));
+        }
+
         private static IEnumerable<string> Rows(PurchaseViewModel purchases)
         {
             return purchases.PurchaseList.Select(p => p.Item.ItemName + "|" + p.Quantity + "|" + p.Amount).OrderBy(t => t).ToList();
@@ -481,6 +599,29 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             });
         }
 
+        private void AddVendor(string name)
+        {
+            Navigation.On<VendorViewModel>(vm => { vm.VendorName = name; vm.ShortName = name.Substring(0, 3); vm.SaveCommand.Execute(null); });
+            Navigation.On<VendorListViewModel>(vm => vm.NewVendorCommand.Execute(null));
+            Main.ShowVendorsCommand.Execute(null);
+        }
+
+        /// <summary>
+        /// Makes the financial year after the current one and loads it.
+        /// </summary>
+        private void AddAndLoadNextYear()
+        {
+            int next = Main.CurrentFirm.CurrentFYInfo.FYStartYear + 1;
+            Navigation.On<FYInfoViewModel>(vm => { vm.FYStartYearText = next.ToString(); vm.SaveCommand.Execute(null); });
+            Navigation.On<FYInfoListViewModel>(vm =>
+            {
+                vm.NewFYInfoCommand.Execute(null);
+                vm.SelectedItem = vm.FYInfoList.Single(y => y.FYStartYear == next);
+                vm.LoadFYInfoCommand.Execute(new List<FYInfo> { vm.SelectedItem });
+            });
+            Main.ShowFYInfosCommand.Execute(null);
+        }
+
         private void AddItem(string name, string shortCode, string categoryName = null)
         {
             Navigation.On<CategoryChoiceViewModel>(vm =>
@@ -524,7 +665,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             return items;
         }
 
-        private void AddLot(string itemName, string quantity, string purchasePrice, string sellingPrice, DateTime? lotDate = null)
+        private void AddLot(string itemName, string quantity, string purchasePrice, string sellingPrice, DateTime? lotDate = null, string vendorName = null)
         {
             Navigation.On<LotViewModel>(vm =>
             {
@@ -532,6 +673,10 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 if (lotDate != null)
                 {
                     vm.LotDate = lotDate.Value;
+                }
+                if (vendorName != null)
+                {
+                    vm.SelectedVendor = vm.VendorList.Single(v => v.VendorName == vendorName);
                 }
                 vm.SaveCommand.Execute(null);
             });
@@ -591,12 +736,17 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             lot.NewItemVarietyDistributionCommand.Execute(null);
         }
 
-        private void PlayVariety(string valueName, string quantity)
+        /// <summary>
+        /// Picks, for each feature, its value among the comma-separated value names.
+        /// </summary>
+        private void PlayVariety(string valueNames, string quantity)
         {
             Navigation.On<ItemVarietyDistributionViewModel>(vm =>
             {
-                VarietyFeatureValueSelection selection = vm.VarietyFeatureValueSelectionList.Single();
-                selection.SelectedVarietyValue = selection.VarietyValueList.Single(v => v.VarietyValueName == valueName);
+                foreach (VarietyFeatureValueSelection selection in vm.VarietyFeatureValueSelectionList)
+                {
+                    selection.SelectedVarietyValue = selection.VarietyValueList.Single(v => valueNames.Split(',').Contains(v.VarietyValueName));
+                }
                 vm.QuantityOrderedText = quantity;
                 vm.SaveCommand.Execute(null);
             });
