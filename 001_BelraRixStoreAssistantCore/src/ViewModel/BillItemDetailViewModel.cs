@@ -183,7 +183,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         /// <summary>
         /// The variety features of the selected item's category in feature name order, the order
-        /// of each row's variety values; null when no item is selected or its category is missing.
+        /// of the grid's columns; null when no item is selected or its category is missing.
         /// </summary>
         public List<VarietyFeature> GetVarietyFeatureList()
         {

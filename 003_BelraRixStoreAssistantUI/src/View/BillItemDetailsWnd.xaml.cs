@@ -36,9 +36,8 @@ namespace BelraRix.StoreAssistant.UI.View
         }
 
         /// <summary>
-        /// Rebuilds every column from the current feature list. Column i binds to
-        /// VarietyValueList[i], so each row's value list must follow the feature list's order and
-        /// length. A null feature list leaves the grid with no columns at all, not even quantity.
+        /// Rebuilds every column from the current feature list: each feature's column shows the
+        /// row's value of that feature. A null feature list leaves the grid with no columns at all, not even quantity.
         /// </summary>
         private void UpdateColumnStructure()
         {
@@ -54,11 +53,7 @@ namespace BelraRix.StoreAssistant.UI.View
                     // With no ItemsSource the column gets no binding and shows only its header.
                     if (varietyDistributionDataGrid.ItemsSource != null)
                     {
-                        // Index 2 gives the path "VarietyValueList[2].VarietyValueName".
-                        string prositionName = "VarietyValueList[";
-                        prositionName += i.ToString();
-                        prositionName += "].VarietyValueName";
-                        column.Binding = new System.Windows.Data.Binding(prositionName);
+                        column.Binding = new System.Windows.Data.Binding("[" + varityFeatureList[i].VarietyFeatureId + "].VarietyValueName");
                     }
 
                     varietyDistributionDataGrid.Columns.Add(column);
