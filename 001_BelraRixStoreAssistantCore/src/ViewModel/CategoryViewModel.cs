@@ -337,6 +337,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        /// A new category that was not saved is taken off the firm it was given, so the firm's
+        /// categories hold only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewCategory)
+            {
+                _category.Firm = null;
+            }
+        }
+
         #endregion
     }
 }

@@ -678,6 +678,19 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             NavigationActions.ShowAdvanceLotDetailsDialog(this);
         }
 
+        /// <summary>
+        /// A new lot that was not saved is taken off the year and the item it was given, so their
+        /// lots hold only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewLot)
+            {
+                _lot.FYInfo = null;
+                _lot.Item = null;
+            }
+        }
+
         #endregion
 
         #region Private Methods

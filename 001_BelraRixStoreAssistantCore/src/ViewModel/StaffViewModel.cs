@@ -306,6 +306,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        /// A new staff member that was not saved is taken off the firm it was given, so the firm's
+        /// staff hold only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewStaff)
+            {
+                _staff.Firm = null;
+            }
+        }
+
         #endregion
     }
 }

@@ -218,6 +218,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        /// A new tax that was not saved is taken off the firm it was given, so the firm's taxes hold
+        /// only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewTax)
+            {
+                _tax.Firm = null;
+            }
+        }
+
         #endregion
     }
 }

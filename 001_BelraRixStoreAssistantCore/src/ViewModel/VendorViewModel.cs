@@ -246,6 +246,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        /// A new vendor that was not saved is taken off the firm it was given, so the firm's vendors
+        /// hold only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewVendor)
+            {
+                _vendor.Firm = null;
+            }
+        }
+
         #endregion
     }
 }

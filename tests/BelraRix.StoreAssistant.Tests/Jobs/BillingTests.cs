@@ -151,6 +151,46 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         }
 
         [Fact]
+        public void CancelledNewDialogsLeaveNothingBehindAndBillsKeepTheDefaultStaff()
+        {
+            SetUpItems();
+            // OK on an empty dialog is refused, then each dialog is cancelled.
+            Navigation.On<StaffViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<VendorViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<TaxViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<CategoryViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<LotViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<StaffListViewModel>(vm => vm.NewStaffCommand.Execute(null));
+            Navigation.On<VendorListViewModel>(vm => vm.NewVendorCommand.Execute(null));
+            Navigation.On<TaxListViewModel>(vm => vm.NewTaxCommand.Execute(null));
+            Navigation.On<CategoryListViewModel>(vm => vm.NewCategoryCommand.Execute(null));
+            Navigation.On<LotListViewModel>(vm => vm.NewLotCommand.Execute(null));
+            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
+            Navigation.On<ItemListViewModel>(vm =>
+            {
+                vm.SelectedItem = vm.ItemList[0];
+                vm.EditItemCommand.Execute(new List<Item>() { vm.SelectedItem });
+            });
+            Main.ShowStaffsCommand.Execute(null);
+            Main.ShowVendorsCommand.Execute(null);
+            Main.ShowTaxesCommand.Execute(null);
+            Main.ShowCategoriesCommand.Execute(null);
+            Main.ShowItemsCommand.Execute(null);
+            Assert.Equal(5, Navigation.Errors.Count);
+            Navigation.Errors.Clear();
+
+            // The counter picks the default staff again for the bill after the first.
+            Sell(DateTime.Today, null, _soapCode);
+            Sell(DateTime.Today, null, _soapCode);
+
+            Firm firm = Main.CurrentFirm;
+            Assert.DoesNotContain(0L, firm.Staffs.Select(s => s.StaffId).Concat(firm.Vendors.Select(v => v.VendorId))
+                .Concat(firm.Taxes.Select(t => t.TaxId)).Concat(firm.Categories.Select(c => c.CategoryId))
+                .Concat(firm.CurrentFYInfo.Lots.Select(l => l.LotId)));
+            Assert.All(ListBills(null), b => Assert.Equal(StringResource.DefaultStaffName, b.Staff.StaffName));
+        }
+
+        [Fact]
         public void BillListFiltersByDateNumberStaffAndItem()
         {
             SetUpItems();
