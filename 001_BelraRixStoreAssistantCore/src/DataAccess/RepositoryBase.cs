@@ -837,10 +837,12 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                         billFilter.FYInfo = profitLossFilter.FYInfo;
                         billFilter.FromBillDate = profitLossFilter.FromProfitLossDate;
                         billFilter.ToBillDate = profitLossFilter.ToProfitLossDate;
+                        billFilter.Lots = profitLossFilter.Lots;
                         try
                         {
-                            // The bill filter has no staff or lot list set, so all bills in the
-                            // date range are loaded again for every item in the loop.
+                            // The bill filter has no staff list set, so all bills in the date
+                            // range are loaded again for every item in the loop; its lot list
+                            // keeps only the lines of the lots that the working mode admits.
                             List<Bill> bills = GetBills(billFilter, ref backgroundWorker);
 
                             foreach (Bill bill in bills)
@@ -862,8 +864,8 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                                         profitLoss.SoldStockAmount += billItemDetail.Amount;
                                         profitLoss.SoldStockQuantity += billItemDetail.Quantity;
 
-                                        ////First add the normal incentive for that entire lot. 
-                                        double lineIncentive = (billItemDetail.Amount * (bill.Staff.IncentiveRate.Rate / 100.00));
+                                        ////First add the normal incentive, on an incentivable item only.
+                                        double lineIncentive = lot.Item.IsIncentivable ? (billItemDetail.Amount * (bill.Staff.IncentiveRate.Rate / 100.00)) : 0;
                                         
                                         ////Now check if its a special lot.
                                         if (lot.IsSpecial)

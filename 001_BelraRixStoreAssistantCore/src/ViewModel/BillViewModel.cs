@@ -1291,7 +1291,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             billItemDetailsRow["ItemDescription"] = itemDescription;
                             billItemDetailsRow["ItemCode"] = billItemDetailPerItem.ItemVarietyDistributionDetail.ItemVarietyDistributionDetailId;
                             billItemDetailsRow["Quantity"] = billItemDetailPerItem.Quantity;
-                            billItemDetailsRow["Rate"] = billItemDetailPerItem.ItemVarietyDistributionDetail.Lot.SellingPrice;
+                            billItemDetailsRow["Rate"] = billItemDetailPerItem.SellingPrice;
                             billItemDetailsRow["Amount"] = billItemDetailPerItem.Amount;
                             storeAssistantDataSet.Tables["BillItemDetails"].Rows.Add(billItemDetailsRow);
 

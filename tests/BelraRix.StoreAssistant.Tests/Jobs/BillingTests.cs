@@ -72,16 +72,20 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Enter(_shirtCode);
             Enter(_shirtCode);
             Enter(_soapCode);
+            // The shirts' rate is edited in the grid, as the editable selling price option allows.
+            BillItemDetail shirt = Counter.BillItemDetailList.Single(b => b.ItemVarietyDistributionDetailId == _shirtCode);
+            shirt.SellingPriceText = "240";
+            Counter.OnItemQuantityUpdated(shirt);
 
             Main.SaveAndPrintBillCommand.Execute(null);
 
             Assert.Empty(Navigation.Errors);
             Assert.Equal(2, Counter.Bill.BillNumber);
             DataTable lines = Navigation.Reports["ShowBillItemDetailsReport"].Tables["BillItemDetails"];
-            Assert.Equal(new object[] { _shirtCode, 2.0, 249.50, 499.00 }, Row(lines.Rows[0], "ItemCode", "Quantity", "Rate", "Amount"));
+            Assert.Equal(new object[] { _shirtCode, 2.0, 240.00, 480.00 }, Row(lines.Rows[0], "ItemCode", "Quantity", "Rate", "Amount"));
             Assert.Equal(new object[] { _soapCode, 1.0, 35.20, 35.20 }, Row(lines.Rows[1], "ItemCode", "Quantity", "Rate", "Amount"));
             DataTable taxes = Navigation.Reports["ShowBillItemDetailsReport"].Tables["TaxCalculations"];
-            Assert.Equal(new object[] { "ST", 499.00, 24.95 }, Row(taxes.Rows.Cast<DataRow>().Single(), "NameOnBill", "TaxableAmount", "TaxAmount"));
+            Assert.Equal(new object[] { "ST", 480.00, 24.00 }, Row(taxes.Rows.Cast<DataRow>().Single(), "NameOnBill", "TaxableAmount", "TaxAmount"));
         }
 
         [Fact]

@@ -264,6 +264,34 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         }
 
         [Fact]
+        public void ProfitLossTakesIncentivesOnIncentivableItemsOnlyAndHiddenLotsInTheAdvanceModeOnly()
+        {
+            Start();
+            AddStaff(1, "Meena", "4");
+            long kurta = AddItem("Kurta", "KU", lot => { lot.PurchasePriceText = "300"; lot.SellingPriceText = "487.60"; });
+            long towel = AddItem("Towel", "TO", lot => { lot.PurchasePriceText = "60"; lot.SellingPriceText = "89.35"; }, item => item.IsIncentivable = false);
+            Main.SwitchToAdvanceModeCommand.Execute(null);
+            Navigation.On<ItemListViewModel>(vm =>
+            {
+                vm.SelectedItem = vm.ItemList.Single(i => i.ItemName == "Kurta");
+                vm.EditItemCommand.Execute(new List<Item>() { vm.SelectedItem });
+            });
+            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
+            long hiddenKurta = AddLot(lot => { lot.PurchasePriceText = "300"; lot.SellingPriceText = "450"; lot.IsHidden = true; });
+            Sell(DateTime.Today, "Meena", new[] { kurta, towel, hiddenKurta });
+
+            List<string> rows = new List<string>();
+            Navigation.On<ProfitLossViewModel>(vm => rows.AddRange(vm.ProfitLossList.Select(p => string.Join(" ", p.Item.ItemName, p.SoldStockQuantity, p.SoldStockAmount, p.Incentive, p.ProfitLossAmount))));
+            Main.ShowProfitLossCommand.Execute(null);
+            Main.SwitchToNormalModeCommand.Execute(null);
+            Main.ShowProfitLossCommand.Execute(null);
+
+            // Kurta at 4 %: 937.60 - 600 - 37.50 with the hidden lot, 487.60 - 300 - 19.50 without;
+            // the Towel earns no incentive: 89.35 - 60.
+            Assert.Equal(new[] { "Kurta 2 937.6 37.5 300.1", "Towel 1 89.35 0 29.35", "Kurta 1 487.6 19.5 168.1", "Towel 1 89.35 0 29.35" }, rows);
+        }
+
+        [Fact]
         public void TaxCalculationsGroupTaxableSalesByTheCategorysTax()
         {
             Start();
@@ -457,7 +485,6 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         /// </summary>
         private long AddItem(string name, string shortCode, Action<LotViewModel> fillLot, Action<ItemViewModel> fillItem = null)
         {
-            long itemCode = 0;
             Navigation.On<ItemListViewModel>(vm => vm.NewItemCommand.Execute(null));
             Navigation.On<ItemViewModel>(vm =>
             {
@@ -471,6 +498,17 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 vm.SaveCommand.Execute(null);
                 vm.ShowLotsCommand.Execute(null);
             });
+            return AddLot(fillLot);
+        }
+
+        /// <summary>
+        /// Adds a lot of ten, bought at 40 unless the lot's fields say otherwise, through the item
+        /// list and item dialog as their handlers play them, and returns the item code printed on
+        /// the lot's barcode.
+        /// </summary>
+        private long AddLot(Action<LotViewModel> fillLot)
+        {
+            long itemCode = 0;
             Navigation.On<LotListViewModel>(vm =>
             {
                 vm.NewLotCommand.Execute(null);
