@@ -72,16 +72,20 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Enter(_shirtCode);
             Enter(_shirtCode);
             Enter(_soapCode);
+            // The shirts' rate is edited in the grid, as the editable selling price option allows.
+            BillItemDetail shirt = Counter.BillItemDetailList.Single(b => b.ItemVarietyDistributionDetailId == _shirtCode);
+            shirt.SellingPriceText = "240";
+            Counter.OnItemQuantityUpdated(shirt);
 
             Main.SaveAndPrintBillCommand.Execute(null);
 
             Assert.Empty(Navigation.Errors);
             Assert.Equal(2, Counter.Bill.BillNumber);
             DataTable lines = Navigation.Reports["ShowBillItemDetailsReport"].Tables["BillItemDetails"];
-            Assert.Equal(new object[] { _shirtCode, 2.0, 249.50, 499.00 }, Row(lines.Rows[0], "ItemCode", "Quantity", "Rate", "Amount"));
+            Assert.Equal(new object[] { _shirtCode, 2.0, 240.00, 480.00 }, Row(lines.Rows[0], "ItemCode", "Quantity", "Rate", "Amount"));
             Assert.Equal(new object[] { _soapCode, 1.0, 35.20, 35.20 }, Row(lines.Rows[1], "ItemCode", "Quantity", "Rate", "Amount"));
             DataTable taxes = Navigation.Reports["ShowBillItemDetailsReport"].Tables["TaxCalculations"];
-            Assert.Equal(new object[] { "ST", 499.00, 24.95 }, Row(taxes.Rows.Cast<DataRow>().Single(), "NameOnBill", "TaxableAmount", "TaxAmount"));
+            Assert.Equal(new object[] { "ST", 480.00, 24.00 }, Row(taxes.Rows.Cast<DataRow>().Single(), "NameOnBill", "TaxableAmount", "TaxAmount"));
         }
 
         [Fact]
@@ -148,6 +152,46 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Assert.Equal(1, Counter.Bill.BillNumber);
             Assert.Equal(10, StockOf("Shirt"));
             Assert.Empty(ListBills(null));
+        }
+
+        [Fact]
+        public void CancelledNewDialogsLeaveNothingBehindAndBillsKeepTheDefaultStaff()
+        {
+            SetUpItems();
+            // OK on an empty dialog is refused, then each dialog is cancelled.
+            Navigation.On<StaffViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<VendorViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<TaxViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<CategoryViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<LotViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<StaffListViewModel>(vm => vm.NewStaffCommand.Execute(null));
+            Navigation.On<VendorListViewModel>(vm => vm.NewVendorCommand.Execute(null));
+            Navigation.On<TaxListViewModel>(vm => vm.NewTaxCommand.Execute(null));
+            Navigation.On<CategoryListViewModel>(vm => vm.NewCategoryCommand.Execute(null));
+            Navigation.On<LotListViewModel>(vm => vm.NewLotCommand.Execute(null));
+            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
+            Navigation.On<ItemListViewModel>(vm =>
+            {
+                vm.SelectedItem = vm.ItemList[0];
+                vm.EditItemCommand.Execute(new List<Item>() { vm.SelectedItem });
+            });
+            Main.ShowStaffsCommand.Execute(null);
+            Main.ShowVendorsCommand.Execute(null);
+            Main.ShowTaxesCommand.Execute(null);
+            Main.ShowCategoriesCommand.Execute(null);
+            Main.ShowItemsCommand.Execute(null);
+            Assert.Equal(5, Navigation.Errors.Count);
+            Navigation.Errors.Clear();
+
+            // The counter picks the default staff again for the bill after the first.
+            Sell(DateTime.Today, null, _soapCode);
+            Sell(DateTime.Today, null, _soapCode);
+
+            Firm firm = Main.CurrentFirm;
+            Assert.DoesNotContain(0L, firm.Staffs.Select(s => s.StaffId).Concat(firm.Vendors.Select(v => v.VendorId))
+                .Concat(firm.Taxes.Select(t => t.TaxId)).Concat(firm.Categories.Select(c => c.CategoryId))
+                .Concat(firm.CurrentFYInfo.Lots.Select(l => l.LotId)));
+            Assert.All(ListBills(null), b => Assert.Equal(StringResource.DefaultStaffName, b.Staff.StaffName));
         }
 
         [Fact]
