@@ -277,6 +277,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         this._repositoryManager.IncentiveRateRepository.AddIncentiveRate(ref incentiveRate);
                     }
                 }
+                newFYInfoViewModel.Dispose();
             }
         }
 

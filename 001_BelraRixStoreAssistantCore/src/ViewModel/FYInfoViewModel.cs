@@ -181,6 +181,18 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             }
         }
 
+        /// <summary>
+        /// A new year that was not saved is taken off the firm it was given, so the firm's years
+        /// hold only stored ones.
+        /// </summary>
+        protected override void OnDispose()
+        {
+            if (IsNewFYInfo)
+            {
+                _fYInfo.Firm = null;
+            }
+        }
+
         #endregion
     }
 }

@@ -164,6 +164,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Navigation.On<TaxViewModel>(vm => vm.SaveCommand.Execute(null));
             Navigation.On<CategoryViewModel>(vm => vm.SaveCommand.Execute(null));
             Navigation.On<LotViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<FYInfoViewModel>(vm => vm.SaveCommand.Execute(null));
+            Navigation.On<FYInfoListViewModel>(vm => vm.NewFYInfoCommand.Execute(null));
             Navigation.On<StaffListViewModel>(vm => vm.NewStaffCommand.Execute(null));
             Navigation.On<VendorListViewModel>(vm => vm.NewVendorCommand.Execute(null));
             Navigation.On<TaxListViewModel>(vm => vm.NewTaxCommand.Execute(null));
@@ -180,7 +182,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Main.ShowTaxesCommand.Execute(null);
             Main.ShowCategoriesCommand.Execute(null);
             Main.ShowItemsCommand.Execute(null);
-            Assert.Equal(5, Navigation.Errors.Count);
+            Main.ShowFYInfosCommand.Execute(null);
+            Assert.Equal(6, Navigation.Errors.Count);
             Navigation.Errors.Clear();
 
             // The counter picks the default staff again for the bill after the first.
@@ -190,7 +193,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Firm firm = Main.CurrentFirm;
             Assert.DoesNotContain(0L, firm.Staffs.Select(s => s.StaffId).Concat(firm.Vendors.Select(v => v.VendorId))
                 .Concat(firm.Taxes.Select(t => t.TaxId)).Concat(firm.Categories.Select(c => c.CategoryId))
-                .Concat(firm.CurrentFYInfo.Lots.Select(l => l.LotId)));
+                .Concat(firm.CurrentFYInfo.Lots.Select(l => l.LotId)).Concat(firm.FYInfos.Select(f => f.FYInfoId)));
             Assert.All(ListBills(null), b => Assert.Equal(StringResource.DefaultStaffName, b.Staff.StaffName));
         }
 
