@@ -9,7 +9,8 @@ namespace BelraRix.StoreAssistant.Core.Filter
 {
     /// <summary>
     /// Builds the Category query for one firm. It can hide the default category, and it limits
-    /// results either to children of one parent or to top-level categories.
+    /// results to children of one parent, to top-level categories (ParentCategoryId null), or not
+    /// at all (ParentCategoryId 0: every category at every depth, as "All" wants).
     /// </summary>
     public class CategoryFilter
     {
@@ -53,15 +54,15 @@ namespace BelraRix.StoreAssistant.Core.Filter
                     predicate = predicate.And<Category>(c => c.CategoryName != StringResource.DefaultCategoryName);
                 }
 
-                // Null and 0 both mean top level. For example, ParentCategoryId 0 selects
-                // categories whose ParentCategoryId is null.
+                // Null means top level, as the category tree wants; 0 (the id of "All") means any
+                // parent, so every category of the firm at every depth is selected.
                 if (ParentCategoryId != null && ParentCategoryId != 0)
                 {
                     // The lambda captures this filter, so ParentCategoryId is read when the query
                     // is translated.
                     predicate = predicate.And<Category>(c => c.ParentCategoryId == ParentCategoryId);
                 }
-                else
+                else if (ParentCategoryId == null)
                 {
                     predicate = predicate.And<Category>(c => c.ParentCategoryId == null);
                 }

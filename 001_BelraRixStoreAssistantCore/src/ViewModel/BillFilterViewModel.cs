@@ -516,8 +516,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             {
                 ItemFilter itemFilter = new ItemFilter();  
                 itemFilter.FirmId = CurrentFirm.FirmId;
-                // "All" means every category whose ParentCategoryId is 0, including the default
-                // category.
+                // "All" means every category at every depth (ParentCategoryId 0), including the
+                // default category.
                 if (SelectedCategory.CategoryName.Equals(StringResource.All) && SelectedCategory.CategoryId == 0)
                 {
                     CategoryFilter categoryFilter = new CategoryFilter();

@@ -418,8 +418,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 ItemFilter itemFilter = new ItemFilter();
                 itemFilter.FirmId = CurrentFirm.FirmId;
 
-                // All takes only the top-level categories, those with parent id 0, plus the
-                // default category. Subcategories are not added.
+                // All takes every category at every depth (parent id 0), the default category
+                // included.
                 if (SelectedCategory.CategoryName.Equals(StringResource.All) &&
                     SelectedCategory.CategoryId == 0)
                 {

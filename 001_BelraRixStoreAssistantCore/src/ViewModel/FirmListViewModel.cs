@@ -440,7 +440,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
                     // Bills are fetched one financial year at a time. Each fetch uses the year's
                     // date window, the ids of every staff member including the default one, and
-                    // every lot of the items in the top-level categories.
+                    // every lot of the items in every category.
                     foreach (FYInfo curFyInfo in fyInfos)
                     {
                         BillFilter curBillFilter = new BillFilter();
@@ -505,7 +505,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         curItemFilter.CategoryIds.Add(curCat.CategoryId);
                     }
 
-                    // Items are fetched across all top-level category ids without a progress
+                    // Items are fetched across all category ids without a progress
                     // worker, and are all removed before any category is removed.
                     IList<Item> items = this._repositoryManager.ItemRepository.GetItems(curItemFilter, ref backgroundWorker);
                     for (int i = 0; i < items.Count; i++)

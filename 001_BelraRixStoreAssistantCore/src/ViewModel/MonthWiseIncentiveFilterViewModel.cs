@@ -316,7 +316,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 ItemFilter itemFilter = new ItemFilter();
                 itemFilter.FirmId = CurrentFirm.FirmId;
 
-                // "All" asks for categories with ParentCategoryId 0. A specific category adds its
+                // "All" asks for every category (ParentCategoryId 0). A specific category adds its
                 // own id and then each id in ChildrenCategoryIds.
                 if(SelectedCategory.CategoryName.Equals(StringResource.All) && SelectedCategory.CategoryId == 0)
                 {

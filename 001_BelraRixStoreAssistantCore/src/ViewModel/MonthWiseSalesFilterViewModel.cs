@@ -326,7 +326,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 ItemFilter itemFilter = new ItemFilter();
                 itemFilter.FirmId = CurrentFirm.FirmId;
 
-                // "All" loads items of the root categories only (ParentCategoryId 0, default
+                // "All" loads items of every category (ParentCategoryId 0, default
                 // category included). Any other choice loads that category plus its
                 // ChildrenCategoryIds.
                 if (SelectedCategory.CategoryName.Equals(StringResource.All) && SelectedCategory.CategoryId == 0)
@@ -336,9 +336,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                     categoryFilter.IncludeDefaultCategory = true;
                     categoryFilter.ParentCategoryId = 0;
 
-                    IList<Category> rootCategories = _repositoryManager.CategoryRepository.GetCategories(categoryFilter);
+                    IList<Category> categories = _repositoryManager.CategoryRepository.GetCategories(categoryFilter);
 
-                    foreach (Category category in rootCategories)
+                    foreach (Category category in categories)
                     {
                         itemFilter.CategoryIds.Add(category.CategoryId);
                     }                    

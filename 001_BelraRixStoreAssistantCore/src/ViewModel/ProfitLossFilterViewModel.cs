@@ -417,7 +417,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             {
                 ItemFilter itemFilter = new ItemFilter();
                 itemFilter.FirmId = CurrentFirm.FirmId;
-                // "All" limits items to the top-level categories of the firm (parent id 0),
+                // "All" takes the items of every category of the firm (parent id 0),
                 // including the default category; otherwise the category and its child ids are
                 // used.
                 if (SelectedCategory.CategoryName.Equals(StringResource.All) && SelectedCategory.CategoryId == 0)

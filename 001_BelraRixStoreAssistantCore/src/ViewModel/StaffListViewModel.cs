@@ -317,7 +317,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         categoryFilter.ParentCategoryId = 0;
                         var categories = _repositoryManager.CategoryRepository.GetCategories(categoryFilter);
 
-                        // Every lot of every item in the top-level categories (ParentCategoryId 0,
+                        // Every lot of every item in every category (ParentCategoryId 0,
                         // default category included) is added to the filter, so the transfer is
                         // not narrowed by category. The categories are fetched again for every
                         // financial year.

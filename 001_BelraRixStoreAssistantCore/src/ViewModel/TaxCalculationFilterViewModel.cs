@@ -285,8 +285,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         /// </summary>
         public void SetDefaultValues()
         {
-            // A new Category with the name "All" and presumably CategoryId 0 stands for all
-            // top-level categories of the firm, which UpdateItemList expands.
+            // A new Category with the name "All" and presumably CategoryId 0 stands for every
+            // category of the firm, which UpdateItemList expands.
             Category category = new Category();
             category.CategoryName = StringResource.All;
             SelectedCategory = category;
@@ -308,8 +308,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 ItemFilter itemFilter = new ItemFilter();
                 itemFilter.FirmId = CurrentFirm.FirmId;
 
-                // For "All", only root categories (ParentCategoryId 0, including the default one)
-                // are used. For a specific category, its ChildrenCategoryIds are included too.
+                // For "All", every category (ParentCategoryId 0, including the default one) is
+                // used. For a specific category, its ChildrenCategoryIds are included too.
                 if (SelectedCategory.CategoryName.Equals(StringResource.All) && SelectedCategory.CategoryId == 0)
                 {
 

@@ -379,9 +379,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                         categoryFilter.IncludeDefaultCategory = true;
                         categoryFilter.ParentCategoryId = 0;
 
-                        // ParentCategoryId 0 together with IncludeDefaultCategory limits the
-                        // search to top-level categories, so only items listed directly under
-                        // those categories are covered.
+                        // ParentCategoryId 0 together with IncludeDefaultCategory takes every
+                        // category of the firm at every depth, so every item's lots are covered.
                         IList<Category> categories = _repositoryManager.CategoryRepository.GetCategories(categoryFilter);
 
                         foreach (Category categoryItem in categories)

@@ -230,6 +230,9 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         public void DeletingTheLoadedFirmEndsTheProgramWithAWarning()
         {
             Start();
+            AddCategory("Garments", null);
+            AddCategory("Kids", "Garments");
+            AddItemWithALotFrom(StringResource.DefaultVendorName, "Kids");
             int firmsLeft = -1;
             Navigation.On<FirmListViewModel>(list =>
             {
@@ -254,7 +257,9 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Main.ShowVendorsCommand.Execute(null);
             Navigation.On<StaffListViewModel>(list => AddStaff(list, "1", "Ravi", "2"));
             Main.ShowStaffsCommand.Execute(null);
-            Item shirt = AddItemWithALotFrom("Sun Traders");
+            AddCategory("Garments", null);
+            AddCategory("Kids", "Garments");
+            Item shirt = AddItemWithALotFrom("Sun Traders", "Kids");
             Main.ResetBillCommand.Execute(null);
             Main.CurrentBillViewModel.SelectedStaff = Main.CurrentBillViewModel.StaffList.Single(s => s.StaffName == "Ravi");
             Main.CurrentBillViewModel.EnteredItemCode = shirt.Lots.Single().ItemVarietyDistributionDetails.Single().ItemVarietyDistributionDetailId.ToString();
@@ -267,6 +272,9 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 list.DeleteVendorCommand.Execute(new List<Vendor> { list.SelectedItem });
             });
             Main.ShowVendorsCommand.Execute(null);
+            int vendorsLeft = -1;
+            Navigation.On<VendorListViewModel>(list => vendorsLeft = list.VendorList.Count);
+            Main.ShowVendorsCommand.Execute(null);
             Navigation.On<StaffListViewModel>(list =>
             {
                 list.SelectedItem = list.StaffList.Single();
@@ -275,6 +283,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Main.ShowStaffsCommand.Execute(null);
 
             Assert.Empty(Navigation.Errors);
+            Assert.Equal(0, vendorsLeft);
             Item stored = null;
             Navigation.On<ItemListViewModel>(list => stored = list.ItemList.Single());
             Main.ShowItemsCommand.Execute(null);
@@ -346,11 +355,22 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             list.NewVendorCommand.Execute(null);
         }
 
+        private void AddCategory(string name, string parentName)
+        {
+            Navigation.On<CategoryViewModel>(vm => { vm.CategoryName = name; vm.SaveCommand.Execute(null); });
+            Navigation.On<CategoryListViewModel>(list =>
+            {
+                list.SelectedCategory = parentName == null ? null : list.FirstGeneration.Single(c => c.Category.CategoryName == parentName).Category;
+                list.NewCategoryCommand.Execute(null);
+            });
+            Main.ShowCategoriesCommand.Execute(null);
+        }
+
         /// <summary>
-        /// Makes the item "Shirt" in the default category with a lot of ten bought from the
-        /// vendor, and gives it back as the item list shows it.
+        /// Makes the item "Shirt" in the given child of a top-level category with a lot of ten
+        /// bought from the vendor, and gives it back as the item list shows it.
         /// </summary>
-        private Item AddItemWithALotFrom(string vendorName)
+        private Item AddItemWithALotFrom(string vendorName, string categoryName)
         {
             Item shirt = null;
             Navigation.On<ItemListViewModel>(list =>
@@ -366,6 +386,12 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                     vm.ItemName = "Shirt";
                     vm.ShortCode = "SH";
                     vm.DefaultQuantityText = "1";
+                    Navigation.On<CategoryChoiceViewModel>(choice =>
+                    {
+                        choice.SelectedCategory = choice.FirstGeneration.SelectMany(c => c.ChildrenCategoryViewModelForTreeView).Single(c => c.Category.CategoryName == categoryName).Category;
+                        choice.UseSelectedCommand.Execute(null);
+                    });
+                    vm.ChooseCategoryCommand.Execute(null);
                     vm.SaveCommand.Execute(null);
                 }
                 else

@@ -297,6 +297,34 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         }
 
         [Fact]
+        public void AllCategoriesTakeTheItemsOfSubCategoriesIntoTheItemListBillsAndSums()
+        {
+            Start();
+            AddTax(2, "VAT", "5");
+            AddCategory("Stationery", "VAT");
+            AddCategory("Pens", "VAT", "Stationery");
+            long notebook = AddItem("Notebook", "NB", lot => lot.SellingPriceText = "100", item => ChooseCategory(item, "Stationery"));
+            long pen = AddItem("Gel Pen", "GP", lot => lot.SellingPriceText = "50", item => ChooseCategory(item, "Pens"));
+            Sell(DateTime.Today, StringResource.DefaultStaffName, new[] { notebook });
+            Sell(DateTime.Today, StringResource.DefaultStaffName, new[] { pen });
+
+            List<string> items = null;
+            int bills = 0;
+            double tax = 0;
+            Navigation.On<ItemListViewModel>(vm => items = vm.ItemList.Select(i => i.ItemName).OrderBy(n => n).ToList());
+            Navigation.On<BillListViewModel>(vm => bills = vm.BillList.Count);
+            Navigation.On<TaxCalculationViewModel>(vm => tax = vm.TotalTax);
+            Main.ShowItemsCommand.Execute(null);
+            Main.ShowBillsCommand.Execute(null);
+            Main.ShowTaxCalculationsCommand.Execute(null);
+
+            Assert.Equal(new[] { "Gel Pen", "Notebook" }, items);
+            Assert.Equal(2, bills);
+            // 5% of the 150 sold.
+            Assert.Equal(7.5, tax);
+        }
+
+        [Fact]
         public void LowStockIsAlertedAfterTheSaleAndOnFirmLoadUntilDisabled()
         {
             Start();
@@ -415,9 +443,13 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Main.ShowTaxesCommand.Execute(null);
         }
 
-        private void AddCategory(string name, string taxName)
+        private void AddCategory(string name, string taxName, string parentName = null)
         {
-            Navigation.On<CategoryListViewModel>(vm => vm.NewCategoryCommand.Execute(null));
+            Navigation.On<CategoryListViewModel>(vm =>
+            {
+                vm.SelectedCategory = parentName == null ? null : vm.FirstGeneration.Single(c => c.Category.CategoryName == parentName).Category;
+                vm.NewCategoryCommand.Execute(null);
+            });
             Navigation.On<CategoryViewModel>(vm =>
             {
                 vm.CategoryName = name;
@@ -432,7 +464,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         {
             Navigation.On<CategoryChoiceViewModel>(vm =>
             {
-                vm.SelectedCategory = vm.FirstGeneration.Select(c => c.Category).Single(c => c.CategoryName == name);
+                vm.SelectedCategory = vm.FirstGeneration.SelectMany(c => c.ChildrenCategoryViewModelForTreeView.Concat(new[] { c }))
+                    .Select(c => c.Category).Single(c => c.CategoryName == name);
                 vm.UseSelectedCommand.Execute(new List<Category>() { vm.SelectedCategory });
             });
             item.ChooseCategoryCommand.Execute(null);
