@@ -37,7 +37,8 @@ namespace BelraRix.StoreAssistant.UI.View
 
         /// <summary>
         /// Rebuilds every column from the current feature list: each feature's column shows the
-        /// row's value of that feature. A null feature list leaves the grid with no columns at all, not even quantity.
+        /// row's value of that feature. A null feature list leaves the grid with no columns at all,
+        /// not even quantity.
         /// </summary>
         private void UpdateColumnStructure()
         {
