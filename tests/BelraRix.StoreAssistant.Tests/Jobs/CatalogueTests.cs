@@ -421,16 +421,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             AddVarieties("Footwear", "Size", "7", "8");
             AddVarieties("Footwear", "Colour", "Black", "Brown");
             AddItem("Running Shoe", "RS", "Footwear");
-            Navigation.On<LotViewModel>(vm =>
-            {
-                FillLot(vm, "6", "900", "1500");
-                SetVariety(vm, vm.VarietyDistributionList[0], "7,Black", "2");
-                NewVariety(vm, "8,Brown", "4");
-                vm.SaveCommand.Execute(null);
-            });
-            Navigation.On<LotListViewModel>(vm => vm.NewLotCommand.Execute(null));
-            Navigation.On<ItemViewModel>(vm => vm.ShowLotsCommand.Execute(null));
-            EditItem("Running Shoe");
+            AddSplitLot("Running Shoe", "7,Black", "8,Brown");
             List<string> rows = new List<string>();
             Navigation.On<BarcodeListViewModel>(vm => rows.AddRange(vm.BarcodeList.Select(b => Variety(vm.GetVarietyFeatureList(), b.VarietyDistribution))));
             Navigation.On<LotViewModel>(vm => rows.AddRange(vm.VarietyDistributionList.Select(d => Variety(vm.GetVarietyFeatureList(), d))));
@@ -521,23 +512,6 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Navigation.Errors.Clear();
         }
 
-        private static CategoryViewModelForTreeView Node(IEnumerable<CategoryViewModelForTreeView> nodes, string name)
-        {
-            foreach (CategoryViewModelForTreeView node in nodes)
-            {
-                if (node.Category.CategoryName == name)
-                {
-                    return node;
-                }
-                CategoryViewModelForTreeView child = Node(node.ChildrenCategoryViewModelForTreeView, name);
-                if (child != null)
-                {
-                    return child;
-                }
-            }
-            return null;
-        }
-
         private static IEnumerable<string> Names(IEnumerable<CategoryViewModelForTreeView> nodes)
         {
             return nodes.Select(n => n.Category.CategoryName).OrderBy(n => n).ToList();
@@ -554,17 +528,6 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         private static IEnumerable<string> Rows(PurchaseViewModel purchases)
         {
             return purchases.PurchaseList.Select(p => p.Item.ItemName + "|" + p.Quantity + "|" + p.Amount).OrderBy(t => t).ToList();
-        }
-
-        private void AddCategory(string name, string parentName = null)
-        {
-            Navigation.On<CategoryViewModel>(vm => { vm.CategoryName = name; vm.SaveCommand.Execute(null); });
-            Navigation.On<CategoryListViewModel>(vm =>
-            {
-                vm.SelectedCategory = parentName == null ? null : Node(vm.FirstGeneration, parentName).Category;
-                vm.NewCategoryCommand.Execute(null);
-            });
-            Main.ShowCategoriesCommand.Execute(null);
         }
 
         /// <summary>
@@ -685,13 +648,17 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             EditItem(itemName);
         }
 
-        private void AddSplitLot(string itemName)
+        /// <summary>
+        /// Adds a lot of ten split into four of the first variety and six of the second, each
+        /// given by its comma-separated value names.
+        /// </summary>
+        private void AddSplitLot(string itemName, string firstVariety = "M", string secondVariety = "L")
         {
             Navigation.On<LotViewModel>(vm =>
             {
                 FillLot(vm, "10", "100", "150");
-                SetVariety(vm, vm.VarietyDistributionList[0], "M", "4");
-                NewVariety(vm, "L", "6");
+                SetVariety(vm, vm.VarietyDistributionList[0], firstVariety, "4");
+                NewVariety(vm, secondVariety, "6");
                 vm.SaveCommand.Execute(null);
             });
             Navigation.On<LotListViewModel>(vm => vm.NewLotCommand.Execute(null));

@@ -230,7 +230,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         public void DeletingTheLoadedFirmEndsTheProgramWithAWarning()
         {
             Start();
-            AddCategory("Garments", null);
+            AddCategory("Garments");
             AddCategory("Kids", "Garments");
             AddItemWithALotFrom(StringResource.DefaultVendorName, "Kids");
             int firmsLeft = -1;
@@ -257,7 +257,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Main.ShowVendorsCommand.Execute(null);
             Navigation.On<StaffListViewModel>(list => AddStaff(list, "1", "Ravi", "2"));
             Main.ShowStaffsCommand.Execute(null);
-            AddCategory("Garments", null);
+            AddCategory("Garments");
             AddCategory("Kids", "Garments");
             Item shirt = AddItemWithALotFrom("Sun Traders", "Kids");
             Main.ResetBillCommand.Execute(null);
@@ -353,17 +353,6 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
         {
             Navigation.On<VendorViewModel>(vm => { vm.VendorName = name; vm.ShortName = shortName; vm.SaveCommand.Execute(null); });
             list.NewVendorCommand.Execute(null);
-        }
-
-        private void AddCategory(string name, string parentName)
-        {
-            Navigation.On<CategoryViewModel>(vm => { vm.CategoryName = name; vm.SaveCommand.Execute(null); });
-            Navigation.On<CategoryListViewModel>(list =>
-            {
-                list.SelectedCategory = parentName == null ? null : list.FirstGeneration.Single(c => c.Category.CategoryName == parentName).Category;
-                list.NewCategoryCommand.Execute(null);
-            });
-            Main.ShowCategoriesCommand.Execute(null);
         }
 
         /// <summary>

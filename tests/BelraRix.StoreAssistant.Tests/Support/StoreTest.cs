@@ -67,6 +67,41 @@ namespace BelraRix.StoreAssistant.Tests.Support
         }
 
         /// <summary>
+        /// Makes a category through the category list, under the named category at any depth, or at
+        /// the top level.
+        /// </summary>
+        protected void AddCategory(string name, string parentName = null)
+        {
+            Navigation.On<CategoryViewModel>(vm => { vm.CategoryName = name; vm.SaveCommand.Execute(null); });
+            Navigation.On<CategoryListViewModel>(vm =>
+            {
+                vm.SelectedCategory = parentName == null ? null : Node(vm.FirstGeneration, parentName).Category;
+                vm.NewCategoryCommand.Execute(null);
+            });
+            Main.ShowCategoriesCommand.Execute(null);
+        }
+
+        /// <summary>
+        /// The node of the named category in the category tree, at any depth; null when none.
+        /// </summary>
+        protected static CategoryViewModelForTreeView Node(IEnumerable<CategoryViewModelForTreeView> nodes, string name)
+        {
+            foreach (CategoryViewModelForTreeView node in nodes)
+            {
+                if (node.Category.CategoryName == name)
+                {
+                    return node;
+                }
+                CategoryViewModelForTreeView child = Node(node.ChildrenCategoryViewModelForTreeView, name);
+                if (child != null)
+                {
+                    return child;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Ends the test's view of the running program, so that the next Start begins anew with the
         /// same database.
         /// </summary>
