@@ -319,8 +319,8 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
             itemVarietyDistributionDetailFilter.ItemVarietyDistributionDetailIds.Add(olditemVarietyDistributionDetailId);
             AdvBackgroundWorker backgroundWorker = null;
             // Passing a null worker makes GetBillItemDetails skip all progress reporting and
-            // cancellation checks; a null result from it would make this constructor throw.
-            ObservableCollection<BillItemDetail> billItemDetails = new ObservableCollection<BillItemDetail>(GetBillItemDetails(itemVarietyDistributionDetailFilter, ref backgroundWorker));
+            // cancellation checks; a null result from it is taken as an empty list.
+            ObservableCollection<BillItemDetail> billItemDetails = new ObservableCollection<BillItemDetail>(GetBillItemDetails(itemVarietyDistributionDetailFilter, ref backgroundWorker) ?? new List<BillItemDetail>());
             for (int i = 0; i < billItemDetails.Count; i++)
             {
                 // Each item is re-read through its own data context before the update, so the
@@ -366,7 +366,7 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                 backgroundWorker.ReportProgress(progress);
             }
 
-            ObservableCollection<BelraRix.StoreAssistant.Core.Model.BillItemDetail> billItemDetails = new ObservableCollection<BillItemDetail>(GetBillItemDetails(billItemDetailFilter, ref backgroundWorker));
+            ObservableCollection<BelraRix.StoreAssistant.Core.Model.BillItemDetail> billItemDetails = new ObservableCollection<BillItemDetail>(GetBillItemDetails(billItemDetailFilter, ref backgroundWorker) ?? new List<BillItemDetail>());
 
             for (int i = 0; i < billItemDetails.Count; i++)
             {
