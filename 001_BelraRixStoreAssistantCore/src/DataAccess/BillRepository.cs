@@ -313,11 +313,11 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                         if (billFilter.BillItemDetailPredicate != null)
                         {
                             var billItemDetails = dataContext.BillItemDetails.Where(billFilter.BillItemDetailPredicate);
-                            // The join yields one row per matching item detail, so a bill with
-                            // several matching details can appear more than once in the result.
+                            // A bill is kept once if any of its item details matches, however
+                            // many of its details match.
                             foundBills = from bill in foundBills
-                                         join billItemDetail in billItemDetails on
-                                         bill.BillId equals billItemDetail.BillId
+                                         where billItemDetails.Any(billItemDetail =>
+                                         bill.BillId == billItemDetail.BillId)
                                          select bill;
                         }
                     }
