@@ -44,6 +44,7 @@ namespace BelraRix.StoreAssistant.Core.Filter
             this.TaxName = srcTaxFilter.TaxName;
             this.TaxCode = srcTaxFilter.TaxCode;
             this.TaxCodeText = srcTaxFilter.TaxCodeText;
+            this.IncludeDefaultTax = srcTaxFilter.IncludeDefaultTax;
  
            
             // This shares the source's list instance, so later edits to either filter's list show
