@@ -25,5 +25,10 @@ namespace BelraRix.StoreAssistant.Core.Helper
 
         #endregion
 
+        public override int GetHashCode()
+        {
+            return this.Variety == null ? 0 : this.Variety.GetHashCode();
+        }
+
     }
 }
