@@ -30,7 +30,7 @@ namespace BelraRix.StoreAssistant.Core.Model
 
         public const int 
         MinCategoryNameLength = 1,
-        MaxCategoryNameLength = 128;
+        MaxCategoryNameLength = 64;
 
         public const int MinTaxRateTextLength = 1;
         public const int MaxTaxRateTextLength = 4;
