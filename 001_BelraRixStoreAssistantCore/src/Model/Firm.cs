@@ -748,17 +748,17 @@ namespace BelraRix.StoreAssistant.Core.Model
         string ValidateBSI()
         {
             // bsi is valid if both are non empty and regular is not same as hidden
-            if (this.BSIRegular != null && this.BSIHidden != null)
+            if (!string.IsNullOrEmpty(this.BSIRegular) && !string.IsNullOrEmpty(this.BSIHidden))
             {
-                // Only null counts as missing for these fields. The two values must still differ,
-                // and string.Equals compares them ordinally and case-sensitively.
+                // Null or empty counts as missing for these fields. The two values must still
+                // differ, and string.Equals compares them ordinally and case-sensitively.
                 if (this.BSIRegular.Equals(this.BSIHidden))
                     return StringResource.Error_Firm_BSI_SameRegularAndHidden;
                 return null;
             }
-            else if (this.BSIRegular == null && this.BSIHidden == null)
+            else if (string.IsNullOrEmpty(this.BSIRegular) && string.IsNullOrEmpty(this.BSIHidden))
                 return StringResource.Error_Firm_BSI_RegularAndHiddenEmpty;
-            else if (this.BSIRegular == null)
+            else if (string.IsNullOrEmpty(this.BSIRegular))
                 return StringResource.Error_Firm_BSI_RegularEmpty;
             return StringResource.Error_Firm_BSI_HiddenEmpty;
         }
