@@ -519,10 +519,11 @@ namespace BelraRix.StoreAssistant.Core.Model
          {
             if(TaxCodeText.IsNumeric(false, false))
             {
-               // Only positive codes reach the range check against MinApplicableTaxCode.
+               // Only positive codes reach the range check against MinApplicableTaxCode and
+               // MaxApplicableTaxCode.
                if(TaxCode > 0)
                {
-                  string result = ValidateValue(StringResource.TaxCode, TaxCode, MinApplicableTaxCode);
+                  string result = ValidateValue(StringResource.TaxCode, TaxCode, MinApplicableTaxCode, MaxApplicableTaxCode);
                   return result;
                }
                else
