@@ -204,7 +204,7 @@ namespace BelraRix.StoreAssistant.Core.Model
             set
             {
                 //Can't Set Default for already Default.
-                if (VarietyValueName.Equals(StringResource.DefaultVarietyValue))
+                if (!value || VarietyValueName.Equals(StringResource.DefaultVarietyValue))
                     return;
                 VarietyValueName = StringResource.DefaultVarietyValue;
             }
