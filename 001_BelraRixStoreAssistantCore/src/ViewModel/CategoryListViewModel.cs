@@ -409,8 +409,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                                 // The category id is changed only after every lot has been
                                 // processed.
                                 item.CategoryId = CurrentFirm.DefaultCategory.CategoryId;
-                                // The flag holds the result of the most recent item update.
-                                deleteIsSuccessfull = _repositoryManager.ItemRepository.UpdateItem(item);
+                                // The flag stays false once any item update has failed.
+                                deleteIsSuccessfull &= _repositoryManager.ItemRepository.UpdateItem(item);
                             }
                         }
                         //update parentCategoryId of children accordingly
