@@ -329,8 +329,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public void UpdateFYInfoList()
         {
-            // Clears the old collection before replacing it, so a view still bound to that
-            // instance shows it empty.
+            // Clears the old collection before replacing it.
             if (this._fYInfos != null)
             {
                 this._fYInfos.Clear();
@@ -345,9 +344,9 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 FYInfoFilter fYInfoFilter = new FYInfoFilter();
                 fYInfoFilter.FirmId = this.CurrentFirm.FirmId;
 
-                // A new collection is assigned to the field directly, not through FYInfoList, so
-                // no PropertyChanged is raised for it.
-                this._fYInfos = new ObservableCollection<FYInfo>(this._repositoryManager.FYInfoRepository.GetFYInfos(fYInfoFilter));
+                // A new collection is assigned through FYInfoList, so PropertyChanged is raised for
+                // it.
+                this.FYInfoList = new ObservableCollection<FYInfo>(this._repositoryManager.FYInfoRepository.GetFYInfos(fYInfoFilter));
                 // BubbleSort sorts in place using FYInfo's own ordering.
                 this._fYInfos.BubbleSort();
             }
