@@ -240,14 +240,16 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         }
 
         /// <summary>
-        /// Sets IsCancelled as well as calling CancelAsync. CancelAsync throws
-        /// InvalidOperationException when WorkerSupportsCancellation is false, as it is for the
-        /// delete worker, and IsCancelled is then never reached.
+        /// Sets IsCancelled as well as calling CancelAsync. Nothing is cancelled when
+        /// WorkerSupportsCancellation is false, as it is for the delete worker.
         /// </summary>
         public override void CancelProgress()
         {
-            BackgroundWorker.CancelAsync();
-            BackgroundWorker.IsCancelled = true;
+            if (BackgroundWorker.WorkerSupportsCancellation)
+            {
+                BackgroundWorker.CancelAsync();
+                BackgroundWorker.IsCancelled = true;
+            }
         }
 
         public void NewItem()
