@@ -274,7 +274,15 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             // The filter field is read when the work runs, not when it is queued, so it holds
             // whatever the filter panel has set by then.
             BackgroundWorker.DoWork += (s, args)          => UpdateMonthWiseIncentiveList(_monthWiseIncentiveFilter);
-            BackgroundWorker.RunWorkerCompleted += (s, args) => CloseProgress();
+            BackgroundWorker.RunWorkerCompleted += (s, args) =>
+                                              {
+                                                  CloseProgress();
+                                                  if (args.Error != null)
+                                                  {
+                                                      BackgroundWorker.IsCancelled = true;
+                                                      MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
+                                                  }
+                                              };
             BackgroundWorker.ProgressChanged += (s, args) =>
                                               {
                                                   progress.Indicator = args.ProgressPercentage;
