@@ -248,7 +248,15 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.DoWork += (object s, DoWorkEventArgs args) => this.UpdateProfitLossList(this._profitLossFilter);
             // RunWorkerCompleted is raised after success, error or cancellation alike, so the
             // progress display is closed in each case.
-            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) => this.CloseProgress();
+            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) =>
+            {
+                this.CloseProgress();
+                if (args.Error != null)
+                {
+                    this.UpdateTotals();
+                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
+                }
+            };
             BackgroundWorker.ProgressChanged += (object s, ProgressChangedEventArgs args) => 
             {
                 progress.Indicator = args.ProgressPercentage;
