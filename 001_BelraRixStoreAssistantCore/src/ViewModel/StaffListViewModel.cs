@@ -329,10 +329,11 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             }
                         }
 
-                        // Only the result of the last financial year's transfer is kept in result.
-                        // An earlier year that fails is overwritten, and the incentive and staff
-                        // deletes go ahead unless the final year fails.
+                        // The loop stops at the first financial year whose transfer fails, so the
+                        // incentive and staff deletes go ahead only if every year succeeds.
                         result = _repositoryManager.BillRepository.TransferBillsWithinStaffs(ref billFilter, ref defaultStaff, ref backgroundWorker);
+                        if (result == false)
+                            break;
                     }
                 }
 
