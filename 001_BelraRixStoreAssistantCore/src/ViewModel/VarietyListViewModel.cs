@@ -411,27 +411,20 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                                     // the deleted feature's values. An id that matches is left out
                                     // of the new combination. For example, [11, 25, 40] with 25
                                     // belonging to the deleted feature becomes [11, 40].
-                                    VarietyValue varietyValue = deletedVarietyFeature.VarietyValues.Where(v => v.VarietyValueId == varietyValueId).Single();
+                                    VarietyValue varietyValue = deletedVarietyFeature.VarietyValues.Where(v => v.VarietyValueId == varietyValueId).FirstOrDefault();
 
-                                    // Single never returns null, so this branch is never taken.
-                                    // Ids are kept only through the "no elements" catch below.
+                                    // FirstOrDefault returns null when the deleted feature has no
+                                    // value with this id, so only those ids are kept.
                                     if (varietyValue == null)
                                     {
                                         newVarietyValueCombination.Add(varietyValueId);
                                     }
                                 }
-                                catch (Exception ex)
+                                catch (Exception)
                                 {
-                                    // Single throws InvalidOperationException when the deleted
-                                    // feature has no value with this id. This message check
-                                    // separates that case from a duplicate id, which throws with a
-                                    // different message. Only ids that don't belong to the deleted
-                                    // feature are kept. The check depends on the exception text,
-                                    // so a localized framework message would drop every id.
-                                    if (ex.Message == "Sequence contains no elements")
-                                    {
-                                        newVarietyValueCombination.Add(varietyValueId);
-                                    }
+                                    // If the deleted feature's values can't be read, the id is
+                                    // kept rather than dropped.
+                                    newVarietyValueCombination.Add(varietyValueId);
                                 }
                             }
 
