@@ -51,8 +51,8 @@ namespace BelraRix.StoreAssistant.UI
         private void cbDiscounted_Checked(object sender, RoutedEventArgs e)
         {
             // Enabling rbDiscountFlat first fires rbDiscountFlat_IsEnabledChanged, which enables
-            // the flat amount box. The IsChecked test below then overrides it, so this order
-            // matters. If neither radio is checked, the flat box stays enabled.
+            // the flat amount box unless gross is checked. The IsChecked test below then decides,
+            // so this order matters. If neither radio is checked, the flat box stays enabled.
             rbDiscountFlat.IsEnabled = true;
             rbDiscountGross.IsEnabled = true;
             // IsChecked.Value throws if IsChecked is null, so these radio buttons must not be
@@ -110,9 +110,9 @@ namespace BelraRix.StoreAssistant.UI
         }
 
         /// <summary>
-        /// Only the Flat radio has this handler. Enabled means the flat amount is editable, and
-        /// disabled means the gross rate is, whichever radio is checked. Callers that care about
-        /// the checked radio must set the boxes after changing IsEnabled.
+        /// Only the Flat radio has this handler. Enabled makes the flat amount editable unless the
+        /// gross radio is checked, in which case the gross rate is; disabled means the gross rate
+        /// is.
         /// </summary>
         private void rbDiscountFlat_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -120,8 +120,8 @@ namespace BelraRix.StoreAssistant.UI
             {
                 if (cbDiscounted.IsChecked.Value)
                 {
-                    tbxFlatDiscountAmount.IsEnabled = true;
-                    tbxGrossDiscountRate.IsEnabled = false;
+                    tbxFlatDiscountAmount.IsEnabled = !rbDiscountGross.IsChecked.Value;
+                    tbxGrossDiscountRate.IsEnabled = rbDiscountGross.IsChecked.Value;
                 }
                 else
                 {
@@ -292,8 +292,8 @@ namespace BelraRix.StoreAssistant.UI
             {
                 if (cbExtraChargeAdded.IsChecked.Value)
                 {
-                    tbxFlatExtraChargeAmount.IsEnabled = true;
-                    tbxGrossExtraChargeRate.IsEnabled = false;
+                    tbxFlatExtraChargeAmount.IsEnabled = !rbExtraChargeGross.IsChecked.Value;
+                    tbxGrossExtraChargeRate.IsEnabled = rbExtraChargeGross.IsChecked.Value;
                 }
                 else
                 {
