@@ -32,14 +32,14 @@ namespace BelraRix.StoreAssistant.UI
         /// </summary>
         private void dpFromDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Reads SelectedDate.Value, so this throws if the selection is cleared to null.
-            this.tbxFromDate.Text = dpFromDate.SelectedDate.Value.ToStringInDDMMYYYYFormat();
+            // Empties the text box if the selection is cleared to null.
+            this.tbxFromDate.Text = dpFromDate.SelectedDate.HasValue ? dpFromDate.SelectedDate.Value.ToStringInDDMMYYYYFormat() : string.Empty;
         }
 
         private void dpToDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Same as the start date: throws when the selection becomes null.
-            this.tbxToDate.Text = dpToDate.SelectedDate.Value.ToStringInDDMMYYYYFormat();
+            // Same as the start date: empties the text box when the selection becomes null.
+            this.tbxToDate.Text = dpToDate.SelectedDate.HasValue ? dpToDate.SelectedDate.Value.ToStringInDDMMYYYYFormat() : string.Empty;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
