@@ -199,13 +199,13 @@ namespace BelraRix.StoreAssistant.UI.View
                 // on one canvas. leftOffset restarts for each item.
                 foreach (PrintableBarcode pb in this.ViewModel().PrintableBarcodeList)
                 {
-                    int isBlackLine = 0;
                     int leftOffset = DefaultLeftOffset;
 
                     // An item with a quantity of 0 or less draws nothing. Every copy repeats the
                     // full label below the previous one.
                     for (int itemQuantity = 0; itemQuantity < pb.Quantity; itemQuantity++)
                     {
+                        int isBlackLine = 0;
                         #region PriceRegion
                         if (pb.PriceText.Trim().Length > 0)
                         {
@@ -228,11 +228,11 @@ namespace BelraRix.StoreAssistant.UI.View
                             // This moves the cursor past the price plus the horizontal gap so the
                             // item name sits on the same row. For example, at medium size: 10 +
                             // price width + 10.
-                            leftOffset = leftOffset + (int)priceTextBlock.ActualWidth + _horizontalGapBetweenPriceAndItemName;
                             if (_maxCurrentPosition < leftOffset + (int)priceTextBlock.ActualWidth)
                             {
                                 _maxCurrentPosition = leftOffset + (int)priceTextBlock.ActualWidth;
                             }
+                            leftOffset = leftOffset + (int)priceTextBlock.ActualWidth + _horizontalGapBetweenPriceAndItemName;
                         }
                         #endregion
 
