@@ -274,6 +274,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         /// </summary>
         public override void CancelProgress()
         {
+            if (!this.BackgroundWorker.WorkerSupportsCancellation) return;
             this.BackgroundWorker.CancelAsync();
             BackgroundWorker.IsCancelled = true;
         }

@@ -481,6 +481,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public override void CancelProgress()
         {
+            if (!BackgroundWorker.WorkerSupportsCancellation) return;
             BackgroundWorker.CancelAsync();
             BackgroundWorker.IsCancelled = true;
         }
