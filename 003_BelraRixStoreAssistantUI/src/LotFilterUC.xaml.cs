@@ -30,9 +30,9 @@ namespace BelraRix.StoreAssistant.UI
         /// <param name="e">The <see cref="System.Windows.Controls.SelectionChangedEventArgs"/> instance containing the event data.</param>
         private void dpFromDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Copies the chosen date into the text box in day-month-year form. SelectedDate must
-            // hold a value here, since reading Value on an empty nullable throws.
-            tbxFromDate.Text = dpFromDate.SelectedDate.Value.ToStringInDDMMYYYYFormat();
+            // Copies the chosen date into the text box in day-month-year form, or empties the box
+            // when the selection is cleared to null.
+            tbxFromDate.Text = dpFromDate.SelectedDate.HasValue ? dpFromDate.SelectedDate.Value.ToStringInDDMMYYYYFormat() : string.Empty;
         }
 
         /// <summary>
@@ -42,9 +42,8 @@ namespace BelraRix.StoreAssistant.UI
         /// <param name="e">The <see cref="System.Windows.Controls.SelectionChangedEventArgs"/> instance containing the event data.</param>
         private void dpToDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Same as the from-date handler. A cleared picker leaves SelectedDate without a value,
-            // and reading Value then throws.
-            tbxToDate.Text = dpToDate.SelectedDate.Value.ToStringInDDMMYYYYFormat();
+            // Same as the from-date handler.
+            tbxToDate.Text = dpToDate.SelectedDate.HasValue ? dpToDate.SelectedDate.Value.ToStringInDDMMYYYYFormat() : string.Empty;
         }
 
         #endregion
