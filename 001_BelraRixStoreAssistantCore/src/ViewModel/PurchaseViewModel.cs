@@ -217,7 +217,12 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.WorkerReportsProgress = true;
             BackgroundWorker.WorkerSupportsCancellation = true;
             BackgroundWorker.DoWork += (s, args) => UpdatePurchaseList(_purchaseFilter);
-            BackgroundWorker.RunWorkerCompleted += (s, args) => CloseProgress();
+            BackgroundWorker.RunWorkerCompleted += (s, args) =>
+            {
+                CloseProgress();
+                if (args.Error != null)
+                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
+            };
             BackgroundWorker.ProgressChanged += (s, args) =>
                                                     {
                                                         progress.Indicator = args.ProgressPercentage;

@@ -205,7 +205,12 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.WorkerSupportsCancellation = true;
 
             BackgroundWorker.DoWork += (object s, DoWorkEventArgs args) => this.UpdateTaxCalculationList(this._taxCalculationFilter);
-            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) => this.CloseProgress();
+            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) =>
+            {
+                this.CloseProgress();
+                if (args.Error != null)
+                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
+            };
             BackgroundWorker.ProgressChanged += (object s, ProgressChangedEventArgs args) =>
             {
                 progress.Indicator = args.ProgressPercentage;

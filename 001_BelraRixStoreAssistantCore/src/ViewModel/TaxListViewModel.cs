@@ -340,6 +340,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             BackgroundWorker.RunWorkerCompleted += (s, args) =>
                             {
                                 CloseProgress();
+                                if (args.Error != null)
+                                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                             };
                             BackgroundWorker.ProgressChanged += (s, args) =>
                             {
@@ -501,6 +503,8 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 CloseProgress();
+                if (args.Error != null)
+                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             };
             BackgroundWorker.ProgressChanged += (s, args) =>
             {
