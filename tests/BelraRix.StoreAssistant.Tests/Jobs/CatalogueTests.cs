@@ -35,6 +35,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 name = "Shirts"; vm.NewCategoryCommand.Execute(null);
                 vm.SelectedCategory = Node(vm.FirstGeneration, "Clothes").Category;
                 name = ""; vm.NewCategoryCommand.Execute(null);
+                vm.SelectedCategory = Node(vm.FirstGeneration, "Clothes").Category;
+                name = new string('a', 65); vm.NewCategoryCommand.Execute(null);
                 vm.SelectedCategory = Node(vm.FirstGeneration, "Toys").Category;
                 name = "Games"; vm.EditCategoryCommand.Execute(null);
             });
@@ -43,9 +45,10 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
 
             Assert.Equal(new[] { "Clothes", "Games" }, Names(tree.FirstGeneration));
             Assert.Equal(new[] { "Shirts" }, Names(Node(tree.FirstGeneration, "Clothes").ChildrenCategoryViewModelForTreeView));
-            Assert.Single(Navigation.Errors);
+            Assert.Equal(2, Navigation.Errors.Count);
             Assert.Contains(StringResource.Error_CategoryViewModel_CannotSave, Navigation.Errors[0]);
             Assert.Contains(StringResource.Error_Category_CategoryName_Empty, Navigation.Errors[0]);
+            Assert.Contains(string.Format(StringResource.Error_Validation_LengthOutOfRange, StringResource.Name, 1, 64), Navigation.Errors[1]);
         }
 
         [Fact]
@@ -116,6 +119,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 vm.EditItemCommand.Execute(new List<Item> { cap });
                 Item tee = vm.ItemList.Single(i => i.ItemName == "Tee");
                 vm.SelectedItem = tee;
+                // Cancel is pressed during the delete, which can't be cancelled and goes on.
+                Navigation.CancelsNextProgress = true;
                 vm.DeleteItemCommand.Execute(new List<Item> { tee });
             });
 

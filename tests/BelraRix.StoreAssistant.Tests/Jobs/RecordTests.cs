@@ -28,6 +28,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Navigation.On<FirmListViewModel>(list =>
             {
                 AddFirm(list, "");
+                AddFirm(list, "Lane Shop", "");
                 AddFirm(list, "Main Road Store");
                 AddFirm(list, "Hill Shop");
                 Firm hill = list.FirmList.Single(f => f.FirmName == "Hill Shop");
@@ -43,7 +44,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
 
             Main.ManageFirmCommand.Execute(null);
             Assert.Equal(new[] { "Corner Store", "Hill Top Shop" }, names);
-            Assert.Equal(new[] { StringResource.Error_FirmViewModel_CannotSave + " " + StringResource.Error_Firm_FirmName_Empty }, Navigation.Errors);
+            Assert.Equal(new[] { StringResource.Error_FirmViewModel_CannotSave + " " + StringResource.Error_Firm_FirmName_Empty,
+                StringResource.Error_FirmViewModel_CannotSave + " " + StringResource.Error_Firm_BSI_HiddenEmpty }, Navigation.Errors);
 
             long hillId = Main.GetAllFirmIds().Single(id => Main.GetFirmName(id) == "Hill Top Shop");
             Main.ChangeFirmCommand.Execute(hillId);
@@ -173,6 +175,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Navigation.On<TaxListViewModel>(list =>
             {
                 AddTax(list, "1", "Sales Tax", "5");
+                AddTax(list, "10", "Road Tax", "3");
                 AddTax(list, "2", "Luxury Tax", "12");
                 AddTax(list, "2", "Service Tax", "8");
                 AddTax(list, "3", "Entry Tax", "2");
@@ -189,7 +192,8 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
 
             Navigation.On<TaxListViewModel>(list => taxes = list.TaxList.Select(t => t.TaxCode + " " + t.TaxName + " " + t.TaxRate).ToList());
             Main.ShowTaxesCommand.Execute(null);
-            Assert.Equal(new[] { StringResource.Error_Tax_TaxCode_AlreadyExists }, Navigation.Errors);
+            Assert.Contains(string.Format(StringResource.Error_Validation_ValueAboveMaximum, StringResource.TaxCode, 9), Navigation.Errors[0]);
+            Assert.Equal(StringResource.Error_Tax_TaxCode_AlreadyExists, Navigation.Errors[1]);
             Assert.False(canAddMore);
             Assert.Equal(new[] { "1 Sales Tax 5", "2 Luxury Tax 14" }, taxes);
         }
@@ -294,7 +298,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Assert.Equal(StringResource.DefaultStaffName, bills.Single().Staff.StaffName);
         }
 
-        private void AddFirm(FirmListViewModel list, string name)
+        private void AddFirm(FirmListViewModel list, string name, string bsiHidden = "H")
         {
             Navigation.On<FirmViewModel>(vm =>
             {
@@ -304,7 +308,7 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
                 vm.FYStartMonthText = "April";
                 vm.CurrencySymbol = "Rs";
                 vm.BSIRegular = "R";
-                vm.BSIHidden = "H";
+                vm.BSIHidden = bsiHidden;
                 vm.SaveCommand.Execute(null);
             });
             list.NewFirmCommand.Execute(null);

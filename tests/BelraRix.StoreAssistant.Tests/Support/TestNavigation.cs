@@ -48,6 +48,8 @@ namespace BelraRix.StoreAssistant.Tests.Support
         public MainWndViewModel MainView { get; private set; }
         /// <summary>The file the file dialog picks.</summary>
         public string PickedFile { get; set; }
+        /// <summary>Whether Cancel is pressed on the next progress dialog as it opens.</summary>
+        public bool CancelsNextProgress { get; set; }
 
         /// <summary>
         /// Gives the handler for the dialogs whose view model is a T.
@@ -84,6 +86,11 @@ namespace BelraRix.StoreAssistant.Tests.Support
         {
             bool closed = false;
             dataContext.RequestClose += (sender, e) => closed = true;
+            if (CancelsNextProgress)
+            {
+                CancelsNextProgress = false;
+                ((ProgressViewModel)dataContext).CancelCommand.Execute(null);
+            }
             Dispatcher.RunUntil(() => closed);
             return true;
         }
