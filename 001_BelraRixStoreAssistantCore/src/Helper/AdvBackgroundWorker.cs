@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using BelraRix.StoreAssistant.Core.BLL;
 
 namespace BelraRix.StoreAssistant.Core.Helper
 {
@@ -20,6 +21,19 @@ namespace BelraRix.StoreAssistant.Core.Helper
                 base.ReportProgress(100);
             else
                 base.ReportProgress(progress);
+        }
+
+        /// <summary>
+        /// An exception thrown by the work is reported once the completion handlers have run (and
+        /// closed the progress dialog), so a failed load never ends silently.
+        /// </summary>
+        protected override void OnRunWorkerCompleted(RunWorkerCompletedEventArgs e)
+        {
+            base.OnRunWorkerCompleted(e);
+            if (e.Error != null)
+            {
+                e.Error.ReportException(e.Error.Message);
+            }
         }
     }
     #endregion

@@ -314,8 +314,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             // The tree is rebuilt on completion whether or not the delete
                             // succeeded. This also clears the selection.
                             this.CloseProgress();
-                            if (args.Error != null)
-                                MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                             this.UpdateCategoryList();
                         };
 

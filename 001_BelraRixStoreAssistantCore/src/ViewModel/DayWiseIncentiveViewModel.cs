@@ -294,8 +294,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, Properties.StringResource.Close);
             };
 
             BackgroundWorker.ProgressChanged += (s, args) =>

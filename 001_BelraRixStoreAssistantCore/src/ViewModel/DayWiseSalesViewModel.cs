@@ -249,8 +249,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             this.BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 this.CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, Properties.StringResource.Close);
             };
 
             this.BackgroundWorker.ProgressChanged += (s, args) =>

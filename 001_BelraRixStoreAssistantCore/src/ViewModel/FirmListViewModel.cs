@@ -375,12 +375,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             // reads element 0 from the same list.
                             this.BackgroundWorker.DoWork += (s, args) => this.DeleteFirm(itemsToDelete[0]);
 
-                            this.BackgroundWorker.RunWorkerCompleted += (s, args) =>
-                            {
-                                this.CloseProgress();
-                                if (args.Error != null)
-                                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-                            };
+                            this.BackgroundWorker.RunWorkerCompleted += (s, args) => this.CloseProgress();
 
                             this.BackgroundWorker.ProgressChanged += (s, args) =>
                             {
@@ -678,12 +673,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             this.BackgroundWorker.WorkerSupportsCancellation = true;
 
             this.BackgroundWorker.DoWork += (s, args) => this.UpdateFirmList(this._firmFilter);
-            this.BackgroundWorker.RunWorkerCompleted += (s, args) =>
-            {
-                this.CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-            };
+            this.BackgroundWorker.RunWorkerCompleted += (s, args) => this.CloseProgress();
             this.BackgroundWorker.ProgressChanged += (s, args) =>
             {
                 this.progress.Indicator = args.ProgressPercentage;

@@ -372,8 +372,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                                 BackgroundWorker.RunWorkerCompleted += (s, args) =>
                                 {
                                     CloseProgress();
-                                    if (args.Error != null)
-                                        MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                                 };
 
                                 BackgroundWorker.ProgressChanged += (s, args) =>
@@ -593,8 +591,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             };
 
             BackgroundWorker.ProgressChanged += (s, args) =>

@@ -532,17 +532,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             // The list is rebuilt on the worker thread, with progress shown through the handler
             // below.
             BackgroundWorker.DoWork += (s, args) => this.UpdateLotList(_lotFilter);
-            BackgroundWorker.RunWorkerCompleted += (s, args) =>
-            {
-                this.CloseProgress();
-                if (args.Error != null)
-                {
-                    MessageBoxInvoker.Instance.ShowError(StringResource.LotList,
-                        StringResource.Error_Details,
-                        args.Error.Message,
-                        StringResource.Close);
-                }
-            };
+            BackgroundWorker.RunWorkerCompleted += (s, args) => this.CloseProgress();
             BackgroundWorker.ProgressChanged += (s, args) =>
             {
                 progress.Indicator = args.ProgressPercentage;

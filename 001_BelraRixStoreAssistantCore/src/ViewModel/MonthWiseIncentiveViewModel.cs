@@ -280,7 +280,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                                                   if (args.Error != null)
                                                   {
                                                       BackgroundWorker.IsCancelled = true;
-                                                      MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                                                   }
                                               };
             BackgroundWorker.ProgressChanged += (s, args) =>

@@ -398,8 +398,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 this.CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             };
 
             BackgroundWorker.ProgressChanged += (s, args) =>

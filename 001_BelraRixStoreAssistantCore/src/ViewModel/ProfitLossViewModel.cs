@@ -254,7 +254,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                 if (args.Error != null)
                 {
                     this.UpdateTotals();
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                 }
             };
             BackgroundWorker.ProgressChanged += (object s, ProgressChangedEventArgs args) => 

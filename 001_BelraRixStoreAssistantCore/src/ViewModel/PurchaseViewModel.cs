@@ -217,12 +217,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.WorkerReportsProgress = true;
             BackgroundWorker.WorkerSupportsCancellation = true;
             BackgroundWorker.DoWork += (s, args) => UpdatePurchaseList(_purchaseFilter);
-            BackgroundWorker.RunWorkerCompleted += (s, args) =>
-            {
-                CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-            };
+            BackgroundWorker.RunWorkerCompleted += (s, args) => CloseProgress();
             BackgroundWorker.ProgressChanged += (s, args) =>
                                                     {
                                                         progress.Indicator = args.ProgressPercentage;

@@ -259,8 +259,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             BackgroundWorker.RunWorkerCompleted += ((s, args) =>
                             {
                                 CloseProgress();
-                                if (args.Error != null)
-                                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                             });
                             BackgroundWorker.ProgressChanged += ((s, args) =>
                             {
@@ -478,8 +476,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += ((s, args) =>
             {
                 CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             });
             BackgroundWorker.ProgressChanged += ((s, args) =>
             {

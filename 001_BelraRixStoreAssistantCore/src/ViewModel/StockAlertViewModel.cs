@@ -221,8 +221,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
             {
                 CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             };
             BackgroundWorker.ProgressChanged += delegate(object s, ProgressChangedEventArgs args)
             {

@@ -205,12 +205,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.WorkerSupportsCancellation = true;
 
             BackgroundWorker.DoWork += (object s, DoWorkEventArgs args) => this.UpdateTaxCalculationList(this._taxCalculationFilter);
-            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) =>
-            {
-                this.CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-            };
+            BackgroundWorker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs args) => this.CloseProgress();
             BackgroundWorker.ProgressChanged += (object s, ProgressChangedEventArgs args) =>
             {
                 progress.Indicator = args.ProgressPercentage;

@@ -340,8 +340,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             BackgroundWorker.RunWorkerCompleted += (s, args) =>
                             {
                                 CloseProgress();
-                                if (args.Error != null)
-                                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
                             };
                             BackgroundWorker.ProgressChanged += (s, args) =>
                             {
@@ -503,8 +501,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
             };
             BackgroundWorker.ProgressChanged += (s, args) =>
             {

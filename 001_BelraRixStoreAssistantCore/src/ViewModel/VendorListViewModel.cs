@@ -319,12 +319,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
                             // starts; this is expected to happen before the Clear at the end of
                             // this method runs.
                             BackgroundWorker.DoWork += (s, args) => DeleteVendor(vendorsToDelete[0]);
-                            BackgroundWorker.RunWorkerCompleted += (s, args) =>
-                            {
-                                CloseProgress();
-                                if (args.Error != null)
-                                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-                            };
+                            BackgroundWorker.RunWorkerCompleted += (s, args) => CloseProgress();
                             BackgroundWorker.ProgressChanged += (s, args) =>
                             {
                                 progress.Indicator = args.ProgressPercentage;
@@ -517,12 +512,7 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
             BackgroundWorker.WorkerSupportsCancellation = true;
 
             BackgroundWorker.DoWork += (s, args) => UpdateVendorList(_vendorFilter);
-            BackgroundWorker.RunWorkerCompleted += (s, args) =>
-            {
-                CloseProgress();
-                if (args.Error != null)
-                    MessageBoxInvoker.Instance.ShowError(args.Error.Message, StringResource.Close);
-            };
+            BackgroundWorker.RunWorkerCompleted += (s, args) => CloseProgress();
             BackgroundWorker.ProgressChanged += (s, args) =>
             {
                 progress.Indicator = args.ProgressPercentage;
