@@ -274,7 +274,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         /// </summary>
         public override void CancelProgress()
         {
-            if (!this.BackgroundWorker.WorkerSupportsCancellation) return;
             this.BackgroundWorker.CancelAsync();
             BackgroundWorker.IsCancelled = true;
         }

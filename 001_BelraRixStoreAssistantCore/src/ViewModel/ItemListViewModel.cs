@@ -240,16 +240,13 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         }
 
         /// <summary>
-        /// Sets IsCancelled as well as calling CancelAsync. Nothing is cancelled when
-        /// WorkerSupportsCancellation is false, as it is for the delete worker.
+        /// Sets IsCancelled as well as calling CancelAsync. The progress dialog doesn't call it for
+        /// the delete worker, which does not support cancellation.
         /// </summary>
         public override void CancelProgress()
         {
-            if (BackgroundWorker.WorkerSupportsCancellation)
-            {
-                BackgroundWorker.CancelAsync();
-                BackgroundWorker.IsCancelled = true;
-            }
+            BackgroundWorker.CancelAsync();
+            BackgroundWorker.IsCancelled = true;
         }
 
         public void NewItem()

@@ -98,9 +98,10 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
         #region Private Helpers
         public void Cancel()
         {
-            // A dialog with no parent ignores Cancel; otherwise the parent's CancelProgress
-            // decides what stopping means.
-            if (ParentViewModel != null)
+            // A dialog with no parent ignores Cancel, and so does one whose worker can't be
+            // cancelled, as for deletes, where CancelAsync would throw. Otherwise the parent's
+            // CancelProgress decides what stopping means.
+            if (ParentViewModel != null && (ParentViewModel.BackgroundWorker == null || ParentViewModel.BackgroundWorker.WorkerSupportsCancellation))
                 ParentViewModel.CancelProgress();
         }
 

@@ -448,7 +448,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public override void CancelProgress()
         {
-            if (!BackgroundWorker.WorkerSupportsCancellation) return;
             BackgroundWorker.CancelAsync();
             BackgroundWorker.IsCancelled = true;
         }

@@ -481,7 +481,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public override void CancelProgress()
         {
-            if (!BackgroundWorker.WorkerSupportsCancellation) return;
             BackgroundWorker.CancelAsync();
             BackgroundWorker.IsCancelled = true;
         }

@@ -492,7 +492,6 @@ namespace BelraRix.StoreAssistant.Core.ViewModel
 
         public override void CancelProgress()
         {
-            if (!BackgroundWorker.WorkerSupportsCancellation) return;
             BackgroundWorker.CancelAsync();
             // The flag is set alongside CancelAsync so that repository code holding this worker
             // can check IsCancelled while it loads.
