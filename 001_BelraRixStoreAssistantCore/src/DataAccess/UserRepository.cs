@@ -54,12 +54,11 @@ namespace BelraRix.StoreAssistant.Core.DataAccess
                 // creation and edition times set.
                 user.CreationDateTime = DateTime.Now;
                 user.EditionDateTime = DateTime.Now;
-                // A copy is taken before submitting so that the caller's object can be refilled
-                // from it after the insert, once the context has finished with the instance it
-                // tracked.
+                // The copy is inserted, so the caller's object stays detached and is refilled
+                // from it after the insert, generated id included.
                 User UserBackup = new User();
                 UserBackup.CloneFrom(ref user);
-                db.Users.InsertOnSubmit(user);
+                db.Users.InsertOnSubmit(UserBackup);
                 db.SubmitChanges();
 
                 // Runs only after SubmitChanges succeeded; on failure the copy is discarded and

@@ -6,6 +6,7 @@ using System.Linq;
 
 using BelraRix.StoreAssistant.Core;
 using BelraRix.StoreAssistant.Core.DataAccess;
+using BelraRix.StoreAssistant.Core.Model;
 using BelraRix.StoreAssistant.Core.Properties;
 using BelraRix.StoreAssistant.Core.ViewModel;
 using BelraRix.StoreAssistant.Tests.Support;
@@ -63,6 +64,16 @@ namespace BelraRix.StoreAssistant.Tests.Jobs
             Assert.Single(Navigation.Errors);
             Assert.Equal(new[] { "ShowMainView", "ShowLogInDialog" }, Navigation.Shown);
             Assert.True(ended);
+        }
+
+        [Fact]
+        public void AnAddedUserKeepsTheIdTheDatabaseGaveIt()
+        {
+            User clerk = new User { UserName = "clerk", Password = "clerk", LastUsedWorkingMode = StringResource.WorkingModeNormal };
+
+            Assert.True(new UserRepository().AddUser(ref clerk));
+
+            Assert.Equal("clerk", new UserRepository().GetUser(clerk.UserId).UserName);
         }
 
         [Fact]
